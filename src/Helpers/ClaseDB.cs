@@ -1,0 +1,12 @@
+using SQLite;
+using Newtonsoft.Json;
+
+namespace RestaurantMAUI.Helpers;
+
+/// <summary>
+/// Declares no members.
+/// </summary>
+class ClaseDB
+{
+ 
+}

@@ -1,0 +1,392 @@
+using Newtonsoft.Json;
+using RestaurantMAUI.Helpers;
+using RestSharp;
+using System;
+using System.Threading.Tasks;
+using System.Net.NetworkInformation;
+using System.Net.Http;
+
+namespace RestaurantMAUI.Helpers
+{
+    class RestAPI
+    {
+        public static async Task<UtilizatoriClass> LoginUser(string password)
+        {
+            try
+            {
+                String url = "http://" + Constants.Settings.CacheURL + "login/" + password;
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Get);
+                request.Timeout = 10000;
+                var response = await client.ExecuteGetAsync(request);
+                if (response.IsSuccessful)
+                {
+                    var itemsData = JsonConvert.DeserializeObject<UtilizatoriClass>(response.Content);
+                    return itemsData;
+                }
+                else
+                {
+                    return new UtilizatoriClass() { Eroare = response.Content };
+                }
+            }
+            catch (Exception ex)
+            {
+                return new UtilizatoriClass() { Eroare = ex.Message };
+            }
+        }
+
+        public static async  Task<bool> GetSali()
+        {
+            try
+            {
+                string url = "http://" + Constants.Settings.CacheURL + "getsali";
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Get);
+                request.Timeout = 10000;
+                var response = await client.ExecuteGetAsync(request);
+                if (response.IsSuccessful)
+                {
+                    List<SaliData> listSali = new List<SaliData>();
+                    listSali = JsonConvert.DeserializeObject<List<SaliData>>(response.Content);
+                    listSali.ForEach(oneData =>
+                    {
+                        var oneSaved = Constants.SaliData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
+                        if(!oneData.Activ && !(oneSaved is null))
+                                Constants.SaliData.Remove(oneSaved);
+                        if(oneData.Total > 0)
+                        {
+                            oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.Remove(0, 2));
+                            oneData.Something = true;
+                        }
+                        else
+                        {
+                            if (Application.Current.RequestedTheme == AppTheme.Dark)
+                                oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#2d2d2e");
+                            else
+                                oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#FFFFFF");
+                            oneData.Something = false;
+                        }
+                        if (oneData.Denumire.Contains("Sala"))
+                            oneData.BGImage = "bg5.jpg";
+                        else if (oneData.Denumire.Contains("1"))
+                            oneData.BGImage = "bg2.jpg";
+                        else if (oneData.Denumire.Contains("2"))
+                            oneData.BGImage = "bgt2.jpg";
+                        if (!(oneSaved is null))
+                            Constants.SaliData[Constants.SaliData.IndexOf(oneSaved)] = oneData;
+                        else
+                            Constants.SaliData.Add(oneData);
+                    });
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+
+        public static async Task<bool> GetMese()
+        {
+            try
+            {
+                string url = "http://" + Constants.Settings.CacheURL + "getmese";
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Get);
+                request.Timeout = 10000;
+                var response = await client.ExecuteGetAsync(request);
+                if (response.IsSuccessful)
+                {
+                    List<MeseData> listSali = new List<MeseData>();
+                    listSali = JsonConvert.DeserializeObject<List<MeseData>>(response.Content).Where(rs => rs.Activ).ToList();
+                    int maxTotal = 0;
+                    listSali.ForEach(oneData =>
+                    {
+                        var oneSaved = Constants.MeseData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
+                        var oneDet = Constants.FiltratMeseData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
+                        if (!oneData.Activ)
+                        {
+                            if (!(oneSaved is null))
+                                Constants.MeseData.Remove(oneSaved);
+                            if (!(oneDet is null))
+                                Constants.FiltratMeseData.Remove(oneDet);
+                        }
+                        if (oneData.Total > 0)
+                        {
+                            oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.Remove(0, 2));
+                            oneData.Something = true;
+                        }
+                        else
+                        {
+                            if (Application.Current.RequestedTheme == AppTheme.Dark)
+                                oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#2d2d2e");
+                            else
+                                oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#FFFFFF");
+                            oneData.Something = false;
+                        }
+                        if (maxTotal < FunctionHelper.listImages.Count() - 1)
+                            maxTotal += 1;
+                        else
+                            maxTotal = 0;
+                        oneData.BGImage = FunctionHelper.listImages[maxTotal];
+                        if (!(oneDet is null))
+                            Constants.FiltratMeseData[Constants.FiltratMeseData.IndexOf(oneDet)] = oneData;
+                        if (!(oneSaved is null))
+                            Constants.MeseData[Constants.MeseData.IndexOf(oneSaved)] = oneData;
+                        else
+                            Constants.MeseData.Add(oneData);
+                    });
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+
+        public static async Task<bool> GetGrupe()
+        {
+            try
+            {
+                string url = "http://" + Constants.Settings.CacheURL + "getgrupe";
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Get);
+                request.Timeout = 10000;
+                var response = await client.ExecuteGetAsync(request);
+                if (response.IsSuccessful)
+                {
+                    List<GrupeProduse> listSali = new List<GrupeProduse>();
+                    listSali = JsonConvert.DeserializeObject<List<GrupeProduse>>(response.Content);
+                    listSali.ForEach(oneData =>
+                    {
+                        oneData.Icon = System.Text.RegularExpressions.Regex.Unescape(oneData.Icon);
+                        var data = Constants.GrupeData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
+                        if (!(data is null))
+                        {
+                            Constants.GrupeData[Constants.GrupeData.IndexOf(data)] = oneData;
+                        }
+                        else
+                        {
+                            Constants.GrupeData.Add(oneData);
+                        }
+                    });
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+        
+        public static async Task<bool> GetArticole()
+        {
+            try
+            {
+                string url = "http://" + Constants.Settings.CacheURL + "getarticole";
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Get);
+                request.Timeout = 10000;
+                var response = await client.ExecuteGetAsync(request);
+                if (response.IsSuccessful)
+                {
+                    List<ArticoleProduse> listSali = new List<ArticoleProduse>();
+                    listSali = JsonConvert.DeserializeObject<List<ArticoleProduse>>(response.Content);
+                    listSali.ForEach(oneData =>
+                    {
+                        var data = Constants.ArticoleData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
+                        if (!(data is null))
+                        {
+                            if (!oneData.Activ)
+                                Constants.ArticoleData.Remove(data);
+                            else
+                                data = oneData;
+                        }
+                        else
+                        {
+                            Constants.ArticoleData.Add(oneData);
+                        }
+                    });
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+        public static async Task<bool> GetVanzari()
+        {
+            try
+            {
+                double iStartDate = System.Math.Floor(DateTime.Now.AddDays(-1).ToOADate() + 21548);
+                double iEndDate = System.Math.Floor(DateTime.Now.AddDays(1).ToOADate() + 21548);
+                string url = "http://" + Constants.Settings.CacheURL + "getvanzariphone/" + iStartDate.ToString() + "/" + iEndDate.ToString();
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Get);
+                request.Timeout = 10000;
+                var response = await client.ExecuteGetAsync(request);
+                if (response.IsSuccessful)
+                {
+                    List<BonData> listSali = new List<BonData>();
+                    listSali = JsonConvert.DeserializeObject<List<BonData>>(response.Content);
+                    foreach (var oneData in listSali)
+                    {
+                        var data = Constants.Bon.Where(rs => rs.GUID == oneData.GUID).FirstOrDefault();
+                        var dataMain = Constants.BonFiltrat.Where(rs => rs.GUID == oneData.GUID).FirstOrDefault();
+                        if (oneData.Sters || oneData.Antet > 0)
+                        {
+                            if (!(data is null))
+                            {
+                                Constants.Bon.Remove(data);
+                            }
+                            if (!(dataMain is null))
+                                Constants.BonFiltrat.Remove(data);
+                        }
+                        else
+                        {
+                            switch (oneData.Litera)
+                            {
+                                case "A":
+                                    oneData.FelIcon = "\uF823";
+                                    break;
+                                case "B":
+                                    oneData.FelIcon = "\uF81E";
+                                    break;
+                                case "C":
+                                    oneData.FelIcon = "\uF705";
+                                    break;
+                                case "D":
+                                    oneData.FelIcon = "\uE32B";
+                                    break;
+                            }
+                            if (oneData.Cod.ToLower().Contains("bacsis"))
+                            {
+                                oneData.FelIcon = "\uF51E";
+                            }
+                            if (!(data is null))
+                            {
+                                data = oneData;
+                            }
+                            else
+                            {
+                                Constants.Bon.Add(oneData);
+                            }
+                            if (!(dataMain is null))
+                                dataMain = oneData;
+                            else if (Constants.MasaSelectata.ID == oneData.Masa)
+                            {
+                                Constants.BonFiltrat.Add(oneData);
+                            }
+                        }
+                    }
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+
+        public static void KillAllData()
+        {
+            Constants.SaliData.Clear();
+            Constants.FiltratMeseData.Clear();
+            Constants.MeseData.Clear();
+            Constants.GrupeData.Clear();
+            Constants.ArticoleData.Clear();
+            Constants.BonFiltrat.Clear();
+            Constants.Bon.Clear();
+        }
+
+        public static async void LoadAllData()
+        {
+            await RestAPI.GetSali();
+            await RestAPI.GetMese();
+            await RestAPI.GetGrupe();
+            await RestAPI.GetArticole();
+            await RestAPI.GetVanzari();
+        }
+        public static async void LoadRefresh()
+        {
+            await RestAPI.GetSali();
+            await RestAPI.GetMese();
+            await RestAPI.GetVanzari();
+        }
+
+        public static async Task<int> CreateVanzare(BonData bonData)
+        {
+            try
+            {
+                
+                var url = "http://" + Constants.Settings.CacheURL + "creazavanzare";
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Post);
+                request.Timeout = 10000;
+                var body = JsonConvert.SerializeObject(bonData);
+                request.AddStringBody(body, DataFormat.Json);
+                var response = await client.ExecutePostAsync(request);
+                if (response.IsSuccessful)
+                {
+                    return Convert.ToInt32(response.Content);
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                return 0;
+            }
+        }
+
+        public static async Task<int> StergeVanzare(BonData bonData)
+        {
+            try
+            {
+                var url = "http://" + Constants.Settings.CacheURL + "stergevanzare";
+                var client = new RestSharp.RestClient(url);
+                var request = new RestRequest(url, RestSharp.Method.Post);
+                request.Timeout = 10000;
+                var body = JsonConvert.SerializeObject(bonData);
+                request.AddStringBody(body, DataFormat.Json);
+                var response = await client.ExecutePostAsync(request);
+                if (response.IsSuccessful)
+                {
+                    return Convert.ToInt32(response.Content);
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                return 0;
+            }
+        }
+    }
+}
