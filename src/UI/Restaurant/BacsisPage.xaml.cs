@@ -1,17 +1,13 @@
 using The49.Maui.BottomSheet;
-using RestaurantMAUI.Backend.Encryption;
 using RestaurantMAUI.Helpers;
 using RestaurantMAUI.Resources.Resx;
-using RestaurantMAUI.UI.Tables;
 using RestSharp;
 using Syncfusion.Maui.Core;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.Inputs;
-using Syncfusion.Maui.Buttons;
 using Microsoft.Maui.Controls.Compatibility;
 using Microsoft.Maui.Graphics;
 using RestaurantMAUI.UI.Restaurant;
-using RestaurantMAUI.Backend;
 using Xe.AcrylicView;
 
 namespace RestaurantMAUI.UI.Restaurant;

@@ -29,14 +29,14 @@ public partial class MesePage : ContentPage
             // The empty collection is bound before it is filled, so the list shows each table as
             // it is added.
             listViewData.ItemsSource = FiltratMeseData;
-            MeseData.Where(rs => rs.Sala == selectedHall.ID).ForEach(oneData =>
+            Constants.MeseData.Where(rs => rs.Sala == selectedHall.ID).ForEach(oneData =>
             {
                 FiltratMeseData.Add(oneData);
             });
         });
     }
 
-    async void MeseTapped(object sender, ItemTappedEventArgs e)
+    async void MeseTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
     {
         try
         {
