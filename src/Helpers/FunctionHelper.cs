@@ -21,14 +21,16 @@ namespace RestaurantMAUI.Helpers
             try
             {
                 BonData bonData = new BonData();
-                bonData = Constants.Bon.Where(rs => rs.Id == objectData.ID && rs.Litera == createFel.Fel).FirstOrDefault();
+                bonData = Constants.Bon.Where(rs => rs.Articol == objectData.ID && rs.Masa == meseData.ID && rs.Litera == createFel.Fel).FirstOrDefault();
                 int index = Constants.Bon.IndexOf(bonData);
                 int indexMain = Constants.BonFiltrat.IndexOf(bonData);
                 if (bonData != null)
                 {
                     bonData.Cantitate += cantitate;
-                    bonData.Pret += objectData.Pret;
-                    bonData.Valoare += cantitate * objectData.Pret;
+                    bonData.Valoare = bonData.Cantitate * bonData.Pret;
+                    bonData.ValoareTVA = Math.Round(((bonData.Pret * bonData.Cantitate) / (1 + (bonData.CotaTVA / 100d))), 2);
+                    bonData.ValoareFaraTVA = Math.Round((bonData.Pret * bonData.Cantitate) - bonData.ValoareTVA, 2);
+                    bonData.ValoareFinala = Math.Round(bonData.Valoare - bonData.ValoareDiscount, 2);
                 }
                 else
                 {
@@ -63,7 +65,7 @@ namespace RestaurantMAUI.Helpers
                     bonData.CuloareHEX = Color.FromHex(Constants.Utilizator.CuloareHex);
 
                 }
-                if (bonData.Id > 0)
+                if (index >= 0)
                 {
                     Constants.Bon[index] = bonData;
                     Constants.BonFiltrat[indexMain] = bonData;

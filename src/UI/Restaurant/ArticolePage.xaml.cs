@@ -223,7 +223,7 @@ public partial class ArticolePage : ContentPage
 
                 if (entryCantitate.Text.Count((rs) => rs == '.') > 1)
                 {
-                    entryCantitate.Text = string.Format("{3}", entryCantitate.Text);
+                    entryCantitate.Text = $"{entryCantitate.Text[..^1]}";
                 }
             }
         }

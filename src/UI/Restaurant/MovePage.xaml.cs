@@ -87,7 +87,7 @@ public partial class MovePage : BottomSheet
                 entryCantitate.Text = entryCantitate.Text.Replace(",", ".");
 
                 if (entryCantitate.Text.Count(rs => rs == '.') > 1)
-                    entryCantitate.Text = string.Format("{3}", entryCantitate.Text);
+                    entryCantitate.Text = $"{entryCantitate.Text[..^1]}";
             }
         }
         catch
