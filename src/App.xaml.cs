@@ -17,6 +17,30 @@ namespace RestaurantMAUI
         {
             InitializeComponent();
             MainPage = new UI.Main.SplashPage();
+            StartRefresh();
+        }
+
+        /// <summary>
+        /// Reloads halls, tables and sales every variableTimer seconds, read anew each round, while a
+        /// user is logged in (stored on the device).
+        /// </summary>
+        private async void StartRefresh()
+        {
+            while (true)
+            {
+                // A zero interval (the setting left empty) would reload without pause, so one second is the least.
+                await Task.Delay(TimeSpan.FromSeconds(Math.Max(variableTimer, 1)));
+                try
+                {
+                    if (await databaseLocal.GetUserData() != null)
+                    {
+                        RestAPI.LoadRefresh();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
         }
     }
 }

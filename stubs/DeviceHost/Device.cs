@@ -38,6 +38,12 @@ public sealed class UiThread : SynchronizationContext
 
     public override void Post(SendOrPostCallback d, object state) { LastWork = DateTime.UtcNow; queue.Add((d, state)); }
 
+    int operations;
+    /// <summary>The app's async void methods still running here (each says when it starts and ends).</summary>
+    public int Operations => operations;
+    public override void OperationStarted() => Interlocked.Increment(ref operations);
+    public override void OperationCompleted() { Interlocked.Decrement(ref operations); LastWork = DateTime.UtcNow; }
+
     public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
 
     /// <summary>Runs the work on the UI thread and waits for it; its exception is rethrown here.</summary>
@@ -51,11 +57,15 @@ public sealed class UiThread : SynchronizationContext
 
     public void Run(Action work) => Run(() => { work(); return 0; });
 
-    /// <summary>Waits until the app has done no work for a while: its requests are answered and its pages settled.</summary>
-    public void Settle(int quietMs = 200, int maxMs = 10000)
+    /// <summary>
+    /// Waits until the app is idle: no more than the given async methods running (its requests answered),
+    /// nothing queued, and a short quiet; or until it waits for the user.
+    /// </summary>
+    public void Settle(int operationsLeft, Func<bool> waitsForUser, int quietMs = 100, int maxMs = 15000)
     {
         var end = DateTime.UtcNow.AddMilliseconds(maxMs);
-        while (DateTime.UtcNow < end && (Busy || queue.Count > 0 || (DateTime.UtcNow - LastWork).TotalMilliseconds < quietMs))
+        while (DateTime.UtcNow < end && !waitsForUser() &&
+               (operations > operationsLeft || Busy || queue.Count > 0 || (DateTime.UtcNow - LastWork).TotalMilliseconds < quietMs))
             Thread.Sleep(20);
     }
 }

@@ -40,7 +40,8 @@ public sealed class Phone
             phone.Window = (Window)((IApplication)app).CreateWindow(null);
             phone.Window.Handler = new PhoneHandler(context);
         });
-        phone.Ui.Settle();
+        // At rest only the app's refresh loop runs.
+        phone.Ui.Settle(1, () => phone.Dialog != null);
         return phone;
     }
 
@@ -62,6 +63,7 @@ public sealed class Phone
     public string Do(string line)
     {
         line = line.Trim();
+        var running = Ui.Operations;
         if (Dialog != null)
         {
             var answer = dialogChoices.FirstOrDefault(c => c.Equals(line, StringComparison.OrdinalIgnoreCase));
@@ -75,7 +77,7 @@ public sealed class Phone
             var error = Ui.Run(() => Act(line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries)));
             if (error != null) return error;
         }
-        Ui.Settle();
+        Ui.Settle(running, () => Dialog != null);
         lock (events)
         {
             var said = events.ToString();
@@ -94,7 +96,11 @@ public sealed class Phone
         {
             case "show": return null;
             case "tap":
-                var button = Find<Button>(w.Length > 1 ? w[1] : "", w.Length > 2 ? int.Parse(w[2]) : 1);
+                var key = string.Join(' ', w.Skip(1));
+                var nth = 1;
+                if (w.Length > 2 && int.TryParse(key[(key.LastIndexOf(' ') + 1)..], out nth)) key = key[..key.LastIndexOf(' ')];
+                else nth = 1;
+                var button = Find<Button>(key, nth);
                 if (button == null) return "no such button";
                 if (!Enabled(button)) return "that button is disabled";
                 button.SendClicked();
@@ -231,7 +237,7 @@ public sealed class Phone
         {
             case Label l when Shown(l.Text).Length > 0: s.AppendLine(indent + Shown(l.Text)); return;
             case Button b: s.AppendLine(indent + "button " + Label(b)); return;
-            case Entry e: s.AppendLine(indent + "entry " + (NameOf(e) ?? e.Placeholder) + ": \"" + e.Text + "\""); return;
+            case Entry e: s.AppendLine(indent + "entry " + (NameOf(e) ?? e.Placeholder) + (e.Parent is SfTextInputLayout t ? " (" + t.Hint + ")" : "") + ": \"" + e.Text + "\""); return;
             case SfNumericEntry n: s.AppendLine(indent + "number " + NameOf(n) + ": " + n.Value); return;
             case Switch sw: s.AppendLine(indent + "switch " + NameOf(sw) + ": " + (sw.IsToggled ? "on" : "off")); return;
             case SfListView list: WriteList(s, list, indent); return;
