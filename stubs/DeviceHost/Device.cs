@@ -36,7 +36,15 @@ public sealed class UiThread : SynchronizationContext
         }
     }
 
-    public override void Post(SendOrPostCallback d, object state) { LastWork = DateTime.UtcNow; queue.Add((d, state)); }
+    public override void Post(SendOrPostCallback d, object state)
+    {
+        LastWork = DateTime.UtcNow;
+        try { queue.Add((d, state)); }
+        catch (InvalidOperationException) { } // switched off
+    }
+
+    /// <summary>Switches the phone off: nothing more runs here.</summary>
+    public void Stop() => queue.CompleteAdding();
 
     int operations;
     /// <summary>The app's async void methods still running here (each says when it starts and ends).</summary>
