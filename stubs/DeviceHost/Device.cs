@@ -28,6 +28,7 @@ public sealed class UiThread : SynchronizationContext
         SetSynchronizationContext(this);
         foreach (var (work, state) in queue.GetConsumingEnumerable())
         {
+            if (queue.IsAddingCompleted) break;
             Busy = true;
             try { work(state); }
             catch (Exception e) { Console.Error.WriteLine("app error: " + e); }

@@ -70,6 +70,7 @@ public sealed class Phone
             if (answer == null) return "answer one of: " + string.Join(" / ", dialogChoices);
             var pending = dialogAnswer;
             Dialog = null;
+            running--; // the method that waited for the answer ends with it
             Ui.Run(() => pending.SetResult(answer));
         }
         else
