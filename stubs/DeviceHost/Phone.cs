@@ -197,7 +197,8 @@ public sealed class Phone
 
     static string Shown(string text) => text == null ? "" : new string(text.Where(c => c < '\ue000' || c > '\uf8ff').ToArray()).Trim();
 
-    string Label(Button b) => Shown(b.Text) is { Length: > 0 } t && Shown(b.Text) == b.Text ? "(" + t + ")" : "[" + (NameOf(b) ?? Handler(b)) + "]";
+    /// <summary>A button shows its text, or, where it shows only an icon, its name or handler.</summary>
+    string Label(Button b) => !string.IsNullOrEmpty(b.Text) && Shown(b.Text) == b.Text ? "(" + b.Text + ")" : "[" + (NameOf(b) ?? Handler(b)) + "]";
 
     /// <summary>The screen as text: the page's title, toolbar, views in visual-tree order, lists numbered, then the sheet over it.</summary>
     public string Screen() => Ui.Run(() =>
@@ -261,8 +262,8 @@ public sealed class Phone
                 if (v is Label l && Shown(l.Text).Length > 0) line.Append(Shown(l.Text) + " | ");
                 else if (v is Button b) line.Append("button " + Label(b) + " | ");
             var number = items.ToList().IndexOf(view.BindingContext) + 1;
-            var head = view.BindingContext is GroupResult ? "== " : view.BindingContext == last ? "     swipe: " : "";
-            s.AppendLine(indent + "  " + (head.StartsWith("  ") ? "" : number + ". ") + head + line.ToString().TrimEnd(' ', '|'));
+            var head = view.BindingContext == last ? "     swipe: " : number + ". " + (view.BindingContext is GroupResult ? "== " : "");
+            s.AppendLine(indent + "  " + head + line.ToString().TrimEnd(' ', '|'));
             last = view.BindingContext;
         }
     }
