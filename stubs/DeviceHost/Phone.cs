@@ -252,7 +252,7 @@ public sealed class Phone
 
     void WriteList(StringBuilder s, SfListView list, string indent)
     {
-        var items = list.DataSource.DisplayItems;
+        var items = list.DataSource.DisplayItems.ToList();
         s.AppendLine(indent + "list (" + items.Count(i => i is not GroupResult) + " items):");
         object last = null;
         foreach (var view in ((Layout)list.Content).Children.OfType<View>())
@@ -261,7 +261,7 @@ public sealed class Phone
             foreach (var v in Views<View>(view))
                 if (v is Label l && Shown(l.Text).Length > 0) line.Append(Shown(l.Text) + " | ");
                 else if (v is Button b) line.Append("button " + Label(b) + " | ");
-            var number = items.ToList().IndexOf(view.BindingContext) + 1;
+            var number = items.IndexOf(view.BindingContext) + 1;
             var head = view.BindingContext == last ? "     swipe: " : number + ". " + (view.BindingContext is GroupResult ? "== " : "");
             s.AppendLine(indent + "  " + head + line.ToString().TrimEnd(' ', '|'));
             last = view.BindingContext;
