@@ -18,6 +18,16 @@ public class StartTest : AppTest
         Assert.Equal("Ana Pop", App.databaseLocal.GetUserData().Result.Nume);
     }
 
+    [Fact]
+    public void AWaitersColourWithoutAnAlphaByteKeepsAllItsDigits()
+    {
+        StartServer();
+        StoreSettings();
+        App.databaseLocal.SaveUserData(new UtilizatoriClass { Pin = "4321" }).Wait();
+        Start();
+        Assert.Equal(("Maria Rus", "#ff8000"), (Constants.Utilizator.Nume, App.databaseLocal.GetUserData().Result.CuloareHex));
+    }
+
     [Theory]
     [InlineData(null)]
     [InlineData("9999")]

@@ -328,16 +328,17 @@ public partial class Configuration : ContentPage
             Constants.Settings.MaintainConfigQuantity = switchMaintainQuantity.IsToggled;
             Constants.Settings.MakeSound = switchSound.IsToggled;
             Constants.Settings.PrintComputer = switchPrintIP.IsToggled;
-            // The control's value goes through its string form before parsing. A non-integer or
-            // null value makes int.Parse throw, and the catch then skips the database save and the
-            // navigation.
-            Constants.Settings.RefreshTimmer = int.Parse(entryRefresh.Value.ToString());
+            // The control's value is rounded to whole seconds; an empty control gives 0.
+            Constants.Settings.RefreshTimmer = Convert.ToInt32(entryRefresh.Value);
             // The interval is also copied to App.variableTimer, so the app reads the new refresh
             // value without reloading settings.
             App.variableTimer = Constants.Settings.RefreshTimmer;
             // The save runs before the page is popped. If the save throws, the page stays open.
+            // When the page is already leaving (OnDisappearing), it is no longer on top and is not
+            // popped again.
             await App.databaseLocal.SaveAppSettings(Constants.Settings);
-            await Navigation.PopAsync();
+            if (Navigation.NavigationStack.LastOrDefault() == this)
+                await Navigation.PopAsync();
         }
         catch (Exception ex)
         {

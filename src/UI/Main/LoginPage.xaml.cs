@@ -167,10 +167,10 @@ public partial class LoginPage : ContentPage
 
                         try
                         {
-                            // For a colour built from a number, Name is eight hex digits with
-                            // alpha first, so 0xFF1976D2 gives "ff1976d2", which becomes
-                            // "#1976d2".
-                            utilizatorLogat.CuloareHex = "#" + System.Drawing.Color.FromArgb(utilizatorLogat.Culoare).Name.Remove(0, 2);
+                            // For a colour built from a number, Name is the hex digits with
+                            // alpha first and no leading zeros; padded to eight, 0xFF1976D2 gives
+                            // "ff1976d2", which becomes "#1976d2".
+                            utilizatorLogat.CuloareHex = "#" + System.Drawing.Color.FromArgb(utilizatorLogat.Culoare).Name.PadLeft(8, '0').Remove(0, 2);
 
                         }
                         catch

@@ -50,9 +50,9 @@ public partial class SplashPage : ContentPage
                 // The PIN is copied back because the login reply is saved as the user below and is
                 // used for the next start's check.
                 data.Pin = Constants.Utilizator.Pin;
-                // Color.FromArgb(int).Name gives eight hex digits with alpha first, so dropping
-                // two keeps RGB; 0x00FF8000 gives "ff8000" and "#ff8000".
-                data.CuloareHex = "#" + System.Drawing.Color.FromArgb(data.Culoare).Name.Remove(0, 2);
+                // Color.FromArgb(int).Name gives the hex digits with alpha first, without leading
+                // zeros; padded to eight, dropping two keeps RGB; 0x00FF8000 gives "ff8000" and "#ff8000".
+                data.CuloareHex = "#" + System.Drawing.Color.FromArgb(data.Culoare).Name.PadLeft(8, '0').Remove(0, 2);
                 Constants.Utilizator = data;
                 // The old row is deleted before saving so one stored user row remains.
                 await App.databaseLocal.DeleteUserData();
