@@ -28,8 +28,8 @@ namespace RestaurantMAUI.Helpers
                 {
                     bonData.Cantitate += cantitate;
                     bonData.Valoare = bonData.Cantitate * bonData.Pret;
-                    bonData.ValoareTVA = Math.Round(((bonData.Pret * bonData.Cantitate) / (1 + (bonData.CotaTVA / 100d))), 2);
-                    bonData.ValoareFaraTVA = Math.Round((bonData.Pret * bonData.Cantitate) - bonData.ValoareTVA, 2);
+                    bonData.ValoareFaraTVA = Math.Round(((bonData.Pret * bonData.Cantitate) / (1 + (bonData.CotaTVA / 100d))), 2);
+                    bonData.ValoareTVA = Math.Round((bonData.Pret * bonData.Cantitate) - bonData.ValoareFaraTVA, 2);
                     bonData.ValoareFinala = Math.Round(bonData.Valoare - bonData.ValoareDiscount, 2);
                 }
                 else
@@ -57,9 +57,9 @@ namespace RestaurantMAUI.Helpers
                     bonData.Masa = meseData.ID;
                     bonData.IdOperator = Constants.Utilizator.ID;
                     bonData.Valoare = cantitate * objectData.Pret;
-                    bonData.PretFaraTva = Math.Round(objectData.Pret -(objectData.Pret * (objectData.CotaTVA / 100d)), 2);
-                    bonData.ValoareTVA = Math.Round(((objectData.Pret * cantitate) / (1 + (objectData.CotaTVA / 100d))), 2);
-                    bonData.ValoareFaraTVA = Math.Round((objectData.Pret * cantitate) - bonData.ValoareTVA, 2);
+                    bonData.PretFaraTva = Math.Round(objectData.Pret / (1 + (objectData.CotaTVA / 100d)), 2);
+                    bonData.ValoareFaraTVA = Math.Round(((objectData.Pret * cantitate) / (1 + (objectData.CotaTVA / 100d))), 2);
+                    bonData.ValoareTVA = Math.Round((objectData.Pret * cantitate) - bonData.ValoareFaraTVA, 2);
                     bonData.ValoareFinala = Math.Round(bonData.Valoare - bonData.ValoareDiscount, 2);
                     bonData.GUID = Guid.NewGuid().ToString();
                     bonData.CuloareHEX = Color.FromHex(Constants.Utilizator.CuloareHex);
@@ -68,7 +68,8 @@ namespace RestaurantMAUI.Helpers
                 if (index >= 0)
                 {
                     Constants.Bon[index] = bonData;
-                    Constants.BonFiltrat[indexMain] = bonData;
+                    if (indexMain >= 0)
+                        Constants.BonFiltrat[indexMain] = bonData;
                 }
                 else
                 {
@@ -80,16 +81,16 @@ namespace RestaurantMAUI.Helpers
 
             }
             catch (Exception)
-            { }
+            { throw; }
         }
 
         public static async void SendBonServer(BonData oneData)
         {
             try
             {
+                int idDoc = await RestAPI.CreateVanzare(oneData);
                 int indexData = Constants.Bon.IndexOf(Constants.Bon.Where(rs => rs.GUID == oneData.GUID).FirstOrDefault());
                 int indexDataFiltrat = Constants.BonFiltrat.IndexOf(Constants.BonFiltrat.Where(rs => rs.GUID == oneData.GUID).FirstOrDefault());
-                int idDoc = await RestAPI.CreateVanzare(oneData);
                 if (idDoc > 0)
                 {
                     Constants.Bon[indexData].Id = idDoc;
@@ -120,7 +121,7 @@ namespace RestaurantMAUI.Helpers
                     if (Constants.MeseData[index].Culoare == 0)
                         Constants.MeseData[index].CuloareHEX = Color.FromHex(Constants.Utilizator.CuloareHex);
                     else
-                        Constants.MeseData[index].CuloareHEX = Color.FromHex("#" + System.Drawing.Color.FromArgb(Constants.MeseData[index].Culoare).Name.Remove(0, 2));
+                        Constants.MeseData[index].CuloareHEX = Color.FromHex("#" + System.Drawing.Color.FromArgb(Constants.MeseData[index].Culoare).Name.PadLeft(8, '0').Remove(0, 2));
                     Constants.MeseData[index].Something = true;
                 }
                 else
@@ -146,7 +147,7 @@ namespace RestaurantMAUI.Helpers
                     if (Constants.SaliData[indexSala].Culoare == 0)
                         Constants.SaliData[indexSala].CuloareHex = Color.FromHex(Constants.Utilizator.CuloareHex);
                     else
-                        Constants.SaliData[indexSala].CuloareHex = Color.FromHex("#" + System.Drawing.Color.FromArgb(Constants.SaliData[indexSala].Culoare).Name.Remove(0, 2));
+                        Constants.SaliData[indexSala].CuloareHex = Color.FromHex("#" + System.Drawing.Color.FromArgb(Constants.SaliData[indexSala].Culoare).Name.PadLeft(8, '0').Remove(0, 2));
                     Constants.SaliData[indexSala].Something = true;
                 }
                 else
@@ -203,7 +204,7 @@ namespace RestaurantMAUI.Helpers
                     textSend += textCut;
                     if (!Constants.Settings.PrintComputer)
                     {
-                        Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        using Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         client.NoDelay = true;
                         IPAddress ip = IPAddress.Parse(Constants.Settings.PrinterIP);
                         if (printer == 1)

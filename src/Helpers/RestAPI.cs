@@ -14,8 +14,8 @@ namespace RestaurantMAUI.Helpers
         {
             try
             {
-                String url = "http://" + Constants.Settings.CacheURL + "login/" + password;
-                var client = new RestSharp.RestClient(url);
+                String url = "http://" + Constants.Settings.CacheURL + "login/" + Uri.EscapeDataString(password);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Get);
                 request.Timeout = 10000;
                 var response = await client.ExecuteGetAsync(request);
@@ -40,7 +40,7 @@ namespace RestaurantMAUI.Helpers
             try
             {
                 string url = "http://" + Constants.Settings.CacheURL + "getsali";
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Get);
                 request.Timeout = 10000;
                 var response = await client.ExecuteGetAsync(request);
@@ -53,9 +53,11 @@ namespace RestaurantMAUI.Helpers
                         var oneSaved = Constants.SaliData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
                         if(!oneData.Activ && !(oneSaved is null))
                                 Constants.SaliData.Remove(oneSaved);
+                        if (!oneData.Activ)
+                            return;
                         if(oneData.Total > 0)
                         {
-                            oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.Remove(0, 2));
+                            oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.PadLeft(8, '0').Remove(0, 2));
                             oneData.Something = true;
                         }
                         else
@@ -95,14 +97,14 @@ namespace RestaurantMAUI.Helpers
             try
             {
                 string url = "http://" + Constants.Settings.CacheURL + "getmese";
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Get);
                 request.Timeout = 10000;
                 var response = await client.ExecuteGetAsync(request);
                 if (response.IsSuccessful)
                 {
                     List<MeseData> listSali = new List<MeseData>();
-                    listSali = JsonConvert.DeserializeObject<List<MeseData>>(response.Content).Where(rs => rs.Activ).ToList();
+                    listSali = JsonConvert.DeserializeObject<List<MeseData>>(response.Content);
                     int maxTotal = 0;
                     listSali.ForEach(oneData =>
                     {
@@ -114,10 +116,11 @@ namespace RestaurantMAUI.Helpers
                                 Constants.MeseData.Remove(oneSaved);
                             if (!(oneDet is null))
                                 Constants.FiltratMeseData.Remove(oneDet);
+                            return;
                         }
                         if (oneData.Total > 0)
                         {
-                            oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.Remove(0, 2));
+                            oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.PadLeft(8, '0').Remove(0, 2));
                             oneData.Something = true;
                         }
                         else
@@ -158,7 +161,7 @@ namespace RestaurantMAUI.Helpers
             try
             {
                 string url = "http://" + Constants.Settings.CacheURL + "getgrupe";
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Get);
                 request.Timeout = 10000;
                 var response = await client.ExecuteGetAsync(request);
@@ -197,7 +200,7 @@ namespace RestaurantMAUI.Helpers
             try
             {
                 string url = "http://" + Constants.Settings.CacheURL + "getarticole";
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Get);
                 request.Timeout = 10000;
                 var response = await client.ExecuteGetAsync(request);
@@ -213,9 +216,9 @@ namespace RestaurantMAUI.Helpers
                             if (!oneData.Activ)
                                 Constants.ArticoleData.Remove(data);
                             else
-                                data = oneData;
+                                Constants.ArticoleData[Constants.ArticoleData.IndexOf(data)] = oneData;
                         }
-                        else
+                        else if (oneData.Activ)
                         {
                             Constants.ArticoleData.Add(oneData);
                         }
@@ -239,7 +242,7 @@ namespace RestaurantMAUI.Helpers
                 double iStartDate = System.Math.Floor(DateTime.Now.AddDays(-1).ToOADate() + 21548);
                 double iEndDate = System.Math.Floor(DateTime.Now.AddDays(1).ToOADate() + 21548);
                 string url = "http://" + Constants.Settings.CacheURL + "getvanzariphone/" + iStartDate.ToString() + "/" + iEndDate.ToString();
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Get);
                 request.Timeout = 10000;
                 var response = await client.ExecuteGetAsync(request);
@@ -258,7 +261,7 @@ namespace RestaurantMAUI.Helpers
                                 Constants.Bon.Remove(data);
                             }
                             if (!(dataMain is null))
-                                Constants.BonFiltrat.Remove(data);
+                                Constants.BonFiltrat.Remove(dataMain);
                         }
                         else
                         {
@@ -281,16 +284,18 @@ namespace RestaurantMAUI.Helpers
                             {
                                 oneData.FelIcon = "\uF51E";
                             }
+                            // A stored line takes the server's values in place, so the pages and sheets
+                            // that hold it keep working on the same object.
                             if (!(data is null))
                             {
-                                data = oneData;
+                                JsonConvert.PopulateObject(JsonConvert.SerializeObject(oneData), data);
                             }
                             else
                             {
                                 Constants.Bon.Add(oneData);
                             }
                             if (!(dataMain is null))
-                                dataMain = oneData;
+                                JsonConvert.PopulateObject(JsonConvert.SerializeObject(oneData), dataMain);
                             else if (Constants.MasaSelectata.ID == oneData.Masa)
                             {
                                 Constants.BonFiltrat.Add(oneData);
@@ -342,7 +347,7 @@ namespace RestaurantMAUI.Helpers
             {
                 
                 var url = "http://" + Constants.Settings.CacheURL + "creazavanzare";
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Post);
                 request.Timeout = 10000;
                 var body = JsonConvert.SerializeObject(bonData);
@@ -368,7 +373,7 @@ namespace RestaurantMAUI.Helpers
             try
             {
                 var url = "http://" + Constants.Settings.CacheURL + "stergevanzare";
-                var client = new RestSharp.RestClient(url);
+                using var client = new RestSharp.RestClient(url);
                 var request = new RestRequest(url, RestSharp.Method.Post);
                 request.Timeout = 10000;
                 var body = JsonConvert.SerializeObject(bonData);

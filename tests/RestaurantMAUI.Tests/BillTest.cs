@@ -45,7 +45,7 @@ public class BillTest : AppTest
         StartLoggedIn();
         var screen = Bill((4, 1));
         var line = Line("Bere");
-        Assert.Equal(("A", 1d, 14d, 11.76, 2.24, 14d), (line.Litera, line.Cantitate, line.Pret, line.ValoareTVA, line.ValoareFaraTVA, line.ValoareFinala));
+        Assert.Equal(("A", 1d, 14d, 11.76, 11.76, 2.24, 14d), (line.Litera, line.Cantitate, line.Pret, line.PretFaraTva, line.ValoareFaraTVA, line.ValoareTVA, line.ValoareFinala));
         Assert.Equal(line.Id, (int)OnServer("Bere")["Id"]);
         Assert.Contains("Masa 1 | 14.00 lei", Do("back"));
         Assert.Contains("Sala Mare | 14.00 lei", Do("back"));
@@ -58,12 +58,17 @@ public class BillTest : AppTest
         Bill((2, 1), (2, 1), (2, 2));
         var a = Lines(1).Where(l => l.Litera == "A").ToList();
         Assert.Single(a);
-        Assert.Equal((2d, 9d, 18d, 16.51, 1.49), (a[0].Cantitate, a[0].Pret, a[0].ValoareFinala, a[0].ValoareTVA, a[0].ValoareFaraTVA));
+        Assert.Equal((2d, 9d, 18d, 16.51, 1.49), (a[0].Cantitate, a[0].Pret, a[0].ValoareFinala, a[0].ValoareFaraTVA, a[0].ValoareTVA));
         Assert.Single(Lines(1), l => l.Litera == "B");
         Do("back", "item 2", "toolbar 2", "item 2");
         Until(() => Lines(2).Count == 1 && Lines(2)[0].Id > 0, "the line of Masa 2");
         Assert.Equal(27, Constants.MeseData.Single(m => m.ID == 1).Total);
         Assert.Equal(3, ServerLines().Count);
+        // Before the server gives an id (here it does not answer), a second tap still merges.
+        phone.Ui.Run(() => Constants.Settings.CacheURL = Host + ":1/csp/casan/rest/");
+        Do("item 1", "item 1");
+        Assert.Equal(2, Assert.Single(Lines(2), l => l.Articol == 1).Cantitate);
+        Assert.Equal(2, Constants.BonFiltrat.Count);
     }
 
     [Fact]
