@@ -23,6 +23,9 @@ public sealed class UiThread : SynchronizationContext
 
     public bool IsCurrent => Thread.CurrentThread == thread;
 
+    /// <summary>Switched off: there is no UI thread any more.</summary>
+    public bool Stopped => queue.IsAddingCompleted;
+
     void Loop()
     {
         SetSynchronizationContext(this);
@@ -85,7 +88,7 @@ public sealed class UiDispatcher : IDispatcher, IDispatcherProvider
     readonly UiThread ui;
     public UiDispatcher(UiThread ui) => this.ui = ui;
 
-    public bool IsDispatchRequired => !ui.IsCurrent;
+    public bool IsDispatchRequired => !ui.IsCurrent && !ui.Stopped;
     public bool Dispatch(Action action) { if (ui.IsCurrent) action(); else ui.Post(_ => action(), null); return true; }
     public bool DispatchDelayed(TimeSpan delay, Action action) { Task.Delay(delay).ContinueWith(_ => ui.Post(_ => action(), null)); return true; }
     public IDispatcherTimer CreateTimer() => new UiTimer(ui);

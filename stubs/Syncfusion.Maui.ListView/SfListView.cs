@@ -86,6 +86,8 @@ public class SfListView : ContentView
     void Render()
     {
         if (DataSource == null) return;
+        // As on the phone, a list view is changed only on the UI thread; from another thread it throws.
+        if (Dispatcher.IsDispatchRequired) throw new InvalidOperationException("Only the UI thread can change a list view.");
         panel.Clear();
         foreach (var item in DataSource.DisplayItems)
         {

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using DeviceHost;
 using Newtonsoft.Json.Linq;
@@ -83,6 +84,9 @@ public abstract class AppTest : IDisposable
         return phone.Do("show");
     }
 
+    /// <summary>The phone's language and number format for this test ("" leaves the machine's), set before the app starts.</summary>
+    protected static void Culture(string name) => CultureInfo.DefaultThreadCurrentCulture = name == "" ? null : new CultureInfo(name);
+
     /// <summary>Runs the commands one by one, as a user types them, and returns the last screen.</summary>
     protected string Do(params string[] commands) => commands.Aggregate("", (_, c) => phone.Do(c));
 
@@ -117,6 +121,7 @@ public abstract class AppTest : IDisposable
     public void Dispose()
     {
         phone?.Ui.Stop();
+        CultureInfo.DefaultThreadCurrentCulture = null;
         if (server != null) { server.Kill(true); server.WaitForExit(); }
     }
 }

@@ -71,11 +71,14 @@ public class BillTest : AppTest
         Assert.Equal(2, Constants.BonFiltrat.Count);
     }
 
-    [Fact]
-    public void TheQuantityTakesADotForACommaDropsASecondDotAndBelowAThousandthAddsNothing()
+    [Theory]
+    [InlineData("")]
+    [InlineData("ro-RO")]
+    public void TheQuantityTakesADotForACommaDropsASecondDotAndBelowAThousandthAddsNothing(string culture)
     {
+        Culture(culture);
         StartLoggedIn();
-        Do("item 1", "item 1", "toolbar 2");
+        Assert.Matches(@"4\. Bere 0\.5l \| 14[.,]00 lei", Do("item 1", "item 1", "toolbar 2"));
         Assert.Contains("entry entryCantitate (Quantity): \"1.5\"", Do("type entryCantitate 1,5."));
         Do("item 1");
         Until(() => Lines(1).Count == 1, "the line");
@@ -101,23 +104,30 @@ public class BillTest : AppTest
         Assert.Equal(("Papanasi", "B", true), (Lines(1)[0].Explicatii, Lines(1)[0].Litera, Lines(1)[0].EstePreparat));
     }
 
-    [Fact]
-    public void EditingALinesCourseAndQuantityRecomputesItAndSendsIt()
+    [Theory]
+    [InlineData("")]
+    [InlineData("ro-RO")]
+    public void EditingALinesCourseAndQuantityRecomputesItSendsItAndClosesTheSheet(string culture)
     {
+        Culture(culture);
         StartLoggedIn();
         Bill((4, 1));
-        Do("tap EditFast 1", "tap btnFel3", "type entryCantitate 3", "tap DoneClicked");
+        Do("tap EditFast 1", "tap btnFel3", "type entryCantitate 1,5", "tap PlusQuantity", "tap DoneClicked");
+        Assert.Null(phone.Sheet);
+        Assert.IsType<VanzariPage>(phone.Page);
         var line = Line("Bere");
-        Assert.Equal(("C", 3d, 42d, 35.29, 6.71, 42d), (line.Litera, line.Cantitate, line.Valoare, line.ValoareTVA, line.ValoareFaraTVA, line.ValoareFinala));
-        Assert.Equal(42, Constants.MeseData.Single(m => m.ID == 1).Total);
-        Until(() => (string)OnServer("Bere")["Litera"] == "C" && (double)OnServer("Bere")["Cantitate"] == 3, "the edit on the server");
+        Assert.Equal(("C", 2.5, 35d, 29.41, 5.59, 35d), (line.Litera, line.Cantitate, line.Valoare, line.ValoareFaraTVA, line.ValoareTVA, line.ValoareFinala));
+        Assert.Equal(35, Constants.MeseData.Single(m => m.ID == 1).Total);
+        Until(() => (string)OnServer("Bere")["Litera"] == "C" && (double)OnServer("Bere")["Cantitate"] == 2.5, "the edit on the server");
     }
 
     [Theory]
-    [InlineData("entryProcent", "10", 12.6)]
-    [InlineData("entryFix", "5", 9)]
-    public void ADiscountInPercentOrFixedLowersTheLineAndTheTotalAndIsSent(string entry, string value, double final)
+    [InlineData("entryProcent", "10", 12.6, "")]
+    [InlineData("entryFix", "5", 9, "")]
+    [InlineData("entryProcent", "12,5", 12.25, "ro-RO")]
+    public void ADiscountInPercentOrFixedLowersTheLineAndTheTotalAndIsSent(string entry, string value, double final, string culture)
     {
+        Culture(culture);
         StartLoggedIn();
         Bill((4, 1));
         Do("swipe 2", "tap DiscountClicked", "type " + entry + " " + value, "tap DoneClicked");
@@ -158,10 +168,15 @@ public class BillTest : AppTest
     {
         StartLoggedIn();
         Bill((4, 1), (9, 2));
-        Do("tap CreateTips", "tap 10%", "tap DoneClicked", "close");
+        Do("tap CreateTips", "tap 10%", "tap DoneClicked");
+        Assert.Null(phone.Sheet);
         var tip = Assert.Single(Lines(1), l => l.Cod == "bacsis");
         Assert.Equal((3.8, 41.8), (tip.ValoareFinala, Constants.MeseData.Single(m => m.ID == 1).Total), new Tolerance());
-        Do("tap CreateTips", "type entryNumerar 5", "tap DoneClicked", "close");
+        // 10 % again is of the bill without its tip.
+        Do("tap CreateTips", "tap 10%", "tap DoneClicked");
+        Assert.Equal(3.8, Assert.Single(Lines(1), l => l.Cod == "bacsis").ValoareFinala, 6);
+        Assert.Equal("Bacsis 3.8 lei - procent 10%", tip.Explicatii);
+        Do("tap CreateTips", "type entryNumerar 5", "tap DoneClicked");
         Assert.Equal(5, Assert.Single(Lines(1), l => l.Cod == "bacsis").ValoareFinala);
         Until(() => ServerLines().Count(l => (string)l["Cod"] == "bacsis") == 1 && (double)OnServer("Bacsis")["ValoareFinala"] == 5, "the tip on the server");
         phone.Ui.Run(() => Constants.FiltratMeseData.Clear());
@@ -208,6 +223,21 @@ public class BillTest : AppTest
         Assert.DoesNotContain("Bere", second);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(Printed("kitchen"), "Kitchen order"));
         Until(() => ServerLines().All(l => (int)l["IsDiscount"] == 5), "the marks on the server");
+    }
+
+    [Fact]
+    public void LinesWhoseTicketAPrinterDidNotTakeStayNotSent()
+    {
+        StartLoggedIn();
+        Bill((4, 1), (9, 2));
+        phone.Ui.Run(() => Constants.Settings.PrinterIPBAR = "127.0.0.5"); // no printer there
+        Do("tap SendToPrinter", "Print all");
+        Until(() => Printed("kitchen").Contains("Papanasi"), "the kitchen ticket");
+        Assert.Equal((0, 5), (Line("Bere").IsDiscount, Line("Papanasi").IsDiscount));
+        phone.Ui.Run(() => Constants.Settings.PrinterIPBAR = BarHost);
+        Do("tap SendToPrinter", "Print not sent");
+        Until(() => Printed("bar").Contains("Bere"), "the bar ticket");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Printed("kitchen"), "Kitchen order"));
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using RestaurantMAUI.Helpers;
 using RestaurantMAUI.Resources.Resx;
+using System.Globalization;
 
 namespace RestaurantMAUI.UI.Restaurant;
 
@@ -27,7 +28,7 @@ public partial class ArticolePage : ContentPage
     // Încarcă datele specifice pentru pagina de articole.
     private async void LoadData()
     {
-        await Task.Run(() =>
+        await MainThread.InvokeOnMainThreadAsync(() =>
         {
             if (grupaSelectata == null)
             {
@@ -57,9 +58,9 @@ public partial class ArticolePage : ContentPage
 
             var objectData = (ArticoleProduse)e.DataItem;
 
-            // A non-numeric quantity throws here and is swallowed by the catch, so nothing is
-            // added and no message is shown.
-            double cantitate = double.Parse(entryCantitate.Text);
+            // The text holds a dot (CantitateChanged) whatever the device's culture. A
+            // non-numeric quantity throws here and the catch shows the error; nothing is added.
+            double cantitate = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
             // Line value shown in the toast, e.g. quantity 2 at price 12.5 gives 25.
             double valueTotal = cantitate * objectData.Pret;
 
@@ -128,7 +129,10 @@ public partial class ArticolePage : ContentPage
             var toast = Toast.Make(entryCantitate.Text + "x " + objectData.Denumire + " " + AppResources.AddedToCart + " " + AppResources.Value +" " + valueTotal.ToString() + " lei.", ToastDuration.Short, 14);
             await toast.Show(new CancellationTokenSource().Token);
         }
-        catch (Exception ex) { }
+        catch (Exception ex)
+        {
+            await Toast.Make(ex.Message, ToastDuration.Short, 14).Show(new CancellationTokenSource().Token);
+        }
     }
 
     // Selectează felul produsului.
@@ -238,7 +242,7 @@ public partial class ArticolePage : ContentPage
     {
         try
         {
-            double currentQ = double.Parse(entryCantitate.Text);
+            double currentQ = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
             // The decrement is applied only while the current quantity is above zero.
             if (currentQ > 0)
             {
@@ -256,7 +260,7 @@ public partial class ArticolePage : ContentPage
     {
         try
         {
-            double currentQ = double.Parse(entryCantitate.Text);
+            double currentQ = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
             entryCantitate.Text = (currentQ + 1).ToString();
         }
         catch

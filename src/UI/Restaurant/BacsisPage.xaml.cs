@@ -48,25 +48,25 @@ public partial class BacsisPage : BottomSheet
             {
                 case "5%":
                     {
-                        total = Constants.BonFiltrat.Sum(rs => rs.Valoare) * 0.05;
+                        total = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) * 0.05;
                         break;
                     }
                 case "10%":
                     {
-                        total = Constants.BonFiltrat.Sum(rs => rs.Valoare) * 0.10;
+                        total = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) * 0.10;
                         break;
                     }
                 case "15%":
                     {
-                        total = Constants.BonFiltrat.Sum(rs => rs.Valoare) * 0.15;
+                        total = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) * 0.15;
                         break;
                     }
             }
             // Setting the entry triggers ChangeBacsis, which sets the same value and label again.
             entryNumerar.Value = total;
             dataBacsis.Valoare = total;
-            // Example: a 200 lei bill with 10% gives 220.
-            var c = Constants.BonFiltrat.Sum(rs => rs.Valoare) + total;
+            // Example: a 200 lei bill with 10% gives 220; a tip already on the bill is not counted.
+            var c = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) + total;
             lblTotal.Text = AppResources.TotalAmount + " " + c.ToString() + " lei";
         }
         catch { }
@@ -81,10 +81,9 @@ public partial class BacsisPage : BottomSheet
                 dataBacsis.GUID = Guid.NewGuid().ToString();
             }
 
-            // Tip as a percent of the bill sum. If the tip line is already in BonFiltrat, the sum
-            // includes it, so the percent comes out lower. An empty or zero-sum bill makes this
+            // Tip as a percent of the bill sum without the tip line. A zero-sum bill makes this
             // divide by zero and give Infinity or NaN.
-            var procent = (dataBacsis.Valoare * 100) / Constants.BonFiltrat.Sum(rs => rs.Valoare);
+            var procent = (dataBacsis.Valoare * 100) / Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare);
             dataBacsis.Cod = "bacsis";
             dataBacsis.Explicatii = "Bacsis " + Math.Round(dataBacsis.Valoare, 2) + " lei - procent " + Math.Round(procent, 2) + "%";
             dataBacsis.Pret = dataBacsis.Valoare;
@@ -117,7 +116,7 @@ public partial class BacsisPage : BottomSheet
 
             FunctionHelper.RecalculDate(Constants.MeseData.Where(rs => rs.ID == dataBacsis.Masa).FirstOrDefault());
 
-            await Navigation.PopAsync();
+            await DismissAsync(true);
 
         }
         catch (Exception)
@@ -132,7 +131,7 @@ public partial class BacsisPage : BottomSheet
             // Value may be null when the entry is cleared, so the parse leaves b at 0.
             double.TryParse(entryNumerar.Value.ToString(), out b);
             dataBacsis.Valoare = b;
-            var d = Constants.BonFiltrat.Sum(rs => rs.Valoare) + b;
+            var d = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) + b;
             lblTotal.Text = AppResources.TotalAmount + " " + d.ToString() + " lei";
         }
         catch { }

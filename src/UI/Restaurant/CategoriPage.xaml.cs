@@ -18,7 +18,7 @@ public partial class CategoriPage : ContentPage
 	/// </summary>
 	protected override async void OnAppearing()
 	{
-		await Task.Run(() =>
+		await MainThread.InvokeOnMainThreadAsync(() =>
 		{
 			listViewData.ItemsSource = Helpers.Constants.GrupeData.OrderBy(rs => rs.Denumire);
 

@@ -24,7 +24,7 @@ public partial class DiscountPage : BottomSheet
 
     private async void LoadData()
     {
-        await Task.Run(() =>
+        await MainThread.InvokeOnMainThreadAsync(() =>
         {
             lblItemName.Text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase((bodData.Explicatii.ToLower()));
             lblPrice.Text = bodData.Valoare.ToString("0.00") + " lei";
@@ -46,11 +46,11 @@ public partial class DiscountPage : BottomSheet
                 double val = 0, val2 = 0;
                 if (!string.IsNullOrEmpty(entryProcent.Text.ToString()))
                 {
-                    double.TryParse(entryProcent.Text.ToString().Replace(",", "."), out val);
+                    double.TryParse(entryProcent.Text.ToString().Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out val);
                 }
                 if (!string.IsNullOrEmpty(entryFix.Text.ToString()))
                 {
-                    double.TryParse(entryFix.Text.ToString().Replace(",", "."), out val2);
+                    double.TryParse(entryFix.Text.ToString().Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out val2);
                 }
                 // IndexOf is taken before the fields change; since the line is the same object it
                 // is found either way, and the stores back into the lists write it onto itself.
@@ -98,10 +98,13 @@ public partial class DiscountPage : BottomSheet
                     entryProcent.Text = $"{entryProcent.Text[..^1]}";
                 }
             }
-            double cur = double.Parse(entryProcent.Text);
+            // Text set inside this handler is applied after it returns, so the text read here can
+            // still hold the comma.
+            double cur = double.Parse(entryProcent.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             if (cur > 100)
             {
                 entryProcent.Text = "100";
+                cur = 100;
             }
             // Setting a percentage resets the fixed amount to zero, so the two boxes are meant to
             // be used one at a time.
@@ -123,7 +126,7 @@ public partial class DiscountPage : BottomSheet
     {
         try
         {
-            double cur = double.Parse(entryProcent.Text);
+            double cur = double.Parse(entryProcent.Text, CultureInfo.InvariantCulture);
             if (cur > 0)
             {
                 entryProcent.Text = (cur - 1).ToString();
@@ -136,7 +139,7 @@ public partial class DiscountPage : BottomSheet
     {
 		try
 		{
-			double cur = double.Parse(entryProcent.Text);
+			double cur = double.Parse(entryProcent.Text, CultureInfo.InvariantCulture);
 			if (cur < 100)
 			{
 				entryProcent.Text = (cur + 1).ToString();
@@ -161,7 +164,7 @@ public partial class DiscountPage : BottomSheet
 					entryFix.Text = $"{entryFix.Text[..^1]}";
 				}
 			}
-			double cur = double.Parse(entryFix.Text);
+			double cur = double.Parse(entryFix.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             if (cur> 0)
             {
                 entryProcent.Text = "0";
@@ -171,6 +174,7 @@ public partial class DiscountPage : BottomSheet
 			if (cur > bodData.Valoare)
 			{
 				entryFix.Text = bodData.Valoare.ToString();
+				cur = bodData.Valoare;
 			}
             double proc = bodData.Valoare - cur;
             lblPrice.Text = proc.ToString("0.00") + " lei";
@@ -183,7 +187,7 @@ public partial class DiscountPage : BottomSheet
     {
 		try
 		{
-			double cur = double.Parse(entryFix.Text);
+			double cur = double.Parse(entryFix.Text, CultureInfo.InvariantCulture);
 			if (cur > 0)
 			{
 				entryFix.Text = (cur - 1).ToString();
@@ -196,7 +200,7 @@ public partial class DiscountPage : BottomSheet
     {
 		try
 		{
-			double cur = double.Parse(entryFix.Text);
+			double cur = double.Parse(entryFix.Text, CultureInfo.InvariantCulture);
 			if (cur < bodData.Valoare)
 			{
 				entryFix.Text = (cur + 1).ToString();

@@ -1,5 +1,6 @@
 using RestaurantMAUI.Helpers;
 using System;
+using System.Globalization;
 using System.Linq;
 using The49.Maui.BottomSheet;
 
@@ -8,8 +9,8 @@ namespace RestaurantMAUI.UI.Restaurant;
 public partial class EditPage : BottomSheet
 {
     /// <summary>
-    /// The sheet edits the BonData it was given, which is also its BindingContext, so the quantity
-    /// entry writes straight into it.
+    /// The sheet edits the BonData it was given, which is also its BindingContext: the quantity
+    /// entry shows its quantity, and Done writes the typed one (with a dot) back into it.
     /// </summary>
     BonData bonData = new BonData();
 	int felSelectat=1;
@@ -76,6 +77,7 @@ public partial class EditPage : BottomSheet
     {
         try
         {
+            bonData.Cantitate = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
             int index = Constants.Bon.IndexOf(bonData);
             int index2 = Constants.BonFiltrat.IndexOf(bonData);
             // Course number maps back to letter and icon glyph; it must stay in step with the
@@ -108,10 +110,10 @@ public partial class EditPage : BottomSheet
 					break;
             }
 			bonData.Valoare = Math.Round(bonData.Pret*bonData.Cantitate, 2);
-			// ValoareTVA gets the gross amount divided by 1 + rate, and ValoareFaraTVA the gross
-			// minus that. With 119.00 at 19%, ValoareTVA is 100.00 and ValoareFaraTVA 19.00.
-			bonData.ValoareTVA = Math.Round((bonData.Pret * bonData.Cantitate) / (1+bonData.CotaTVA/100),2);
-			bonData.ValoareFaraTVA =Math.Round((bonData.Pret * bonData.Cantitate) - bonData.ValoareTVA,2);
+			// ValoareFaraTVA gets the gross amount divided by 1 + rate, and ValoareTVA the gross
+			// minus that. With 119.00 at 19%, ValoareFaraTVA is 100.00 and ValoareTVA 19.00.
+			bonData.ValoareFaraTVA = Math.Round((bonData.Pret * bonData.Cantitate) / (1+bonData.CotaTVA/100),2);
+			bonData.ValoareTVA =Math.Round((bonData.Pret * bonData.Cantitate) - bonData.ValoareFaraTVA,2);
 		
 			// The saved discount amount is kept as is, not rebuilt from the percentage, so a
 			// quantity change does not rescale a percentage discount.
@@ -122,7 +124,7 @@ public partial class EditPage : BottomSheet
 			FunctionHelper.RecalculDate(Constants.MeseData.FirstOrDefault(rs => rs.ID == bonData.Masa));
 			
 		
-			await Navigation.PopAsync();
+			await DismissAsync(true);
         }
         catch { }
 
@@ -153,9 +155,9 @@ public partial class EditPage : BottomSheet
     {
 		try
 		{
-			double cur = double.Parse(entryCantitate.Text);
-			// The check is before subtracting, so a quantity of 0.5 goes to -0.5.
-			if (cur > 0)
+			double cur = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
+			// Only quantities of at least one are lowered, so none goes below 0.
+			if (cur >= 1)
 			{
                 entryCantitate.Text =    (cur-1).ToString();
 			}
@@ -167,7 +169,7 @@ public partial class EditPage : BottomSheet
     {
 		try
 		{
-			double cur = double.Parse(entryCantitate.Text);
+			double cur = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
 			entryCantitate.Text = (cur + 1).ToString();
 		}
 		catch { }

@@ -18,12 +18,12 @@ public partial class MesePage : ContentPage
     }
 
     /// <summary>
-    /// Runs in the background, so the list can be empty for a moment after the page opens. Only
-    /// tables whose Sala equals the chosen hall's ID are shown.
+    /// Runs on the UI thread, which alone may change the list. Only tables whose Sala equals the
+    /// chosen hall's ID are shown.
     /// </summary>
     private async void FilerData()
     {
-        await Task.Run(() =>
+        await MainThread.InvokeOnMainThreadAsync(() =>
         {
             FiltratMeseData = new System.Collections.ObjectModel.ObservableCollection<MeseData>();
             // The empty collection is bound before it is filled, so the list shows each table as

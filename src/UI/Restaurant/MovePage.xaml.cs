@@ -19,7 +19,7 @@ public partial class MovePage : BottomSheet
 
 	async void LoadData()
 	{
-		await Task.Run(() =>
+		await MainThread.InvokeOnMainThreadAsync(() =>
 		{
 			// Lower-casing first makes ToTitleCase recase all-capital words, which it would
 			// otherwise leave as they are.
@@ -100,10 +100,9 @@ public partial class MovePage : BottomSheet
     {
         try
         {
-            var b = double.Parse(entryCantitate.Text);
-            // Only positive quantities are lowered, by a whole unit, so 0.5 becomes -0.5 while 0
-            // stays 0.
-            if (b > 0)
+            var b = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
+            // Only quantities of at least one are lowered, by a whole unit, so none goes below 0.
+            if (b >= 1)
             {
                 entryCantitate.Text = (b - 1).ToString();
             }
@@ -118,7 +117,7 @@ public partial class MovePage : BottomSheet
     {
         try
         {
-            var b = double.Parse(entryCantitate.Text);
+            var b = double.Parse(entryCantitate.Text, CultureInfo.InvariantCulture);
 
             entryCantitate.Text = (b + 1).ToString();
         }

@@ -104,11 +104,10 @@ public partial class VanzariPage : ContentPage
 			bool bacsis = false;
 			foreach (BonData vanzare in vanzariTipar)
 			{
-				// The name is cut one character before the first "/", dropping the separator and
-				// the space before it; for "Pizza / large" the index is 6, so 5 characters give
-				// "Pizza". When "/" is at position 0 or 1, or absent, pozCratima is at most 0 and
-				// the full text is kept.
-				var pozCratima = vanzare.Explicatii.IndexOf("/") - 1;
+				// The name is cut before the first "/" and trimmed below; "Pizza / large" and
+				// "Pizza/large" both give "Pizza". When "/" is at position 0, or absent, pozCratima
+				// is at most 0 and the full text is kept.
+				var pozCratima = vanzare.Explicatii.IndexOf("/");
 				string numeProdus = vanzare.Explicatii;
 				if (pozCratima > 0)
 				{
@@ -229,18 +228,20 @@ public partial class VanzariPage : ContentPage
 					{
 						message += FunctionHelper.ReturnTextRightfull(vanzare.Litera + "  " + vanzare.Explicatii, string.Format("{0:N2}", vanzare.Cantitate), false) + "\n";
 					}
-					// IsDiscount = 5 marks a line as already sent to bar or kitchen; the "not
-					// sent" option filters on this value, so printing the same lines twice with
-					// that option skips them. The mark is set and pushed to the server per line
-					// before the ticket is printed, so a printer failure afterwards still leaves
-					// the lines marked.
-					vanzare.IsDiscount = 5;
-					FunctionHelper.SendBonServer(vanzare);
 				}
 				message += "------------------------------\n";
 				message += DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
 				message += "\n\n\n\n\n\n\n"; //ESC/POS - Line feed
-				await FunctionHelper.SendToPrinte(message, 1);
+				// IsDiscount = 5 marks a line as already sent to bar or kitchen; the "not sent"
+				// option filters on this value, so printing the same lines twice with that option
+				// skips them. The mark is set and pushed to the server only once the printer took
+				// the ticket, so after a printer failure the lines are still "not sent".
+				if (await FunctionHelper.SendToPrinte(message, 1))
+					foreach (BonData vanzare in vanzariTipar)
+					{
+						vanzare.IsDiscount = 5;
+						FunctionHelper.SendBonServer(vanzare);
+					}
 			}
 			if (listBucatarie.Count() > 0)
 			{
@@ -270,13 +271,16 @@ public partial class VanzariPage : ContentPage
 					{
 						message += FunctionHelper.ReturnTextRightfull(vanzare.Litera + "  " + vanzare.Explicatii, string.Format("{0:N2}", vanzare.Cantitate), false) + "\n";
 					}
-					vanzare.IsDiscount = 5;
-					FunctionHelper.SendBonServer(vanzare);
 				}
 				message += "------------------------------\n";
 				message += DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
 				message += "\n\n\n\n\n\n\n"; //ESC/POS - Line feed
-				await FunctionHelper.SendToPrinte(message, 0);
+				if (await FunctionHelper.SendToPrinte(message, 0))
+					foreach (BonData vanzare in listBucatarie)
+					{
+						vanzare.IsDiscount = 5;
+						FunctionHelper.SendBonServer(vanzare);
+					}
 				loadingData.IsRunning = false;
 			}
 			loadingData.IsRunning = false;
