@@ -16,7 +16,11 @@ namespace RestaurantMAUI
         public App()
         {
             InitializeComponent();
-            MainPage = new UI.Main.SplashPage();
+            var splash = new UI.Main.SplashPage();
+            // The splash page's login check can end at once (its first read of the local database
+            // may finish before it is awaited) and set the next page itself; then it stays.
+            if (MainPage == null)
+                MainPage = splash;
             StartRefresh();
         }
 

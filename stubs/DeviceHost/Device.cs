@@ -119,7 +119,8 @@ public sealed class PhoneHandler : IViewHandler
     public object ContainerView => null;
     public bool HasContainer { get; set; }
     public void SetMauiContext(IMauiContext mauiContext) => MauiContext = mauiContext;
-    public void SetVirtualView(IElement view) => VirtualView = view;
+    // As a platform handler does on connecting, the window's content is shown at once.
+    public void SetVirtualView(IElement view) { VirtualView = view; UpdateValue("Content"); }
     public void DisconnectHandler() { }
     public Size GetDesiredSize(double widthConstraint, double heightConstraint) => Size.Zero;
     public void PlatformArrange(Rect frame) { }
