@@ -295,7 +295,10 @@ namespace RestaurantMAUI.Helpers
                                 Constants.Bon.Add(oneData);
                             }
                             if (!(dataMain is null))
-                                JsonConvert.PopulateObject(JsonConvert.SerializeObject(oneData), dataMain);
+                            {
+                                if (dataMain != data)
+                                    JsonConvert.PopulateObject(JsonConvert.SerializeObject(oneData), dataMain);
+                            }
                             else if (Constants.MasaSelectata.ID == oneData.Masa)
                             {
                                 Constants.BonFiltrat.Add(oneData);

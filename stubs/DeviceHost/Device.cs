@@ -31,7 +31,7 @@ public sealed class UiThread : SynchronizationContext
         SetSynchronizationContext(this);
         foreach (var (work, state) in queue.GetConsumingEnumerable())
         {
-            if (queue.IsAddingCompleted) break;
+            if (Stopped) break;
             Busy = true;
             try { work(state); }
             catch (Exception e) { Console.Error.WriteLine("app error: " + e); }

@@ -38,6 +38,9 @@ public partial class BacsisPage : BottomSheet
 
     }
 
+    // The bill's sum without the tip line being edited, which tips are counted from.
+    private double SumaFaraBacsis() => Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare);
+
     private void ProcentClicked(object sender, EventArgs e)
     {
         var btn = (Button)sender;
@@ -48,17 +51,17 @@ public partial class BacsisPage : BottomSheet
             {
                 case "5%":
                     {
-                        total = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) * 0.05;
+                        total = SumaFaraBacsis() * 0.05;
                         break;
                     }
                 case "10%":
                     {
-                        total = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) * 0.10;
+                        total = SumaFaraBacsis() * 0.10;
                         break;
                     }
                 case "15%":
                     {
-                        total = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) * 0.15;
+                        total = SumaFaraBacsis() * 0.15;
                         break;
                     }
             }
@@ -66,7 +69,7 @@ public partial class BacsisPage : BottomSheet
             entryNumerar.Value = total;
             dataBacsis.Valoare = total;
             // Example: a 200 lei bill with 10% gives 220; a tip already on the bill is not counted.
-            var c = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) + total;
+            var c = SumaFaraBacsis() + total;
             lblTotal.Text = AppResources.TotalAmount + " " + c.ToString() + " lei";
         }
         catch { }
@@ -83,7 +86,7 @@ public partial class BacsisPage : BottomSheet
 
             // Tip as a percent of the bill sum without the tip line. A zero-sum bill makes this
             // divide by zero and give Infinity or NaN.
-            var procent = (dataBacsis.Valoare * 100) / Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare);
+            var procent = (dataBacsis.Valoare * 100) / SumaFaraBacsis();
             dataBacsis.Cod = "bacsis";
             dataBacsis.Explicatii = "Bacsis " + Math.Round(dataBacsis.Valoare, 2) + " lei - procent " + Math.Round(procent, 2) + "%";
             dataBacsis.Pret = dataBacsis.Valoare;
@@ -131,7 +134,7 @@ public partial class BacsisPage : BottomSheet
             // Value may be null when the entry is cleared, so the parse leaves b at 0.
             double.TryParse(entryNumerar.Value.ToString(), out b);
             dataBacsis.Valoare = b;
-            var d = Constants.BonFiltrat.Where(rs => rs != dataBacsis).Sum(rs => rs.Valoare) + b;
+            var d = SumaFaraBacsis() + b;
             lblTotal.Text = AppResources.TotalAmount + " " + d.ToString() + " lei";
         }
         catch { }
