@@ -122,7 +122,7 @@ namespace RestaurantMAUI.Helpers
                         Constants.MeseData[index].CuloareHEX = Color.FromHex(Constants.Utilizator.CuloareHex);
                     else
                         Constants.MeseData[index].CuloareHEX = Color.FromHex("#" + System.Drawing.Color.FromArgb(Constants.MeseData[index].Culoare).Name.PadLeft(8, '0').Remove(0, 2));
-                    Constants.MeseData[index].Something = true;
+                    Constants.MeseData[index].Ocupat = true;
                 }
                 else
                 {
@@ -131,7 +131,7 @@ namespace RestaurantMAUI.Helpers
                         Constants.MeseData[index].CuloareHEX = Color.FromHex("#1d1d1d");
                     else
                         Constants.MeseData[index].CuloareHEX = Color.FromHex("#EDF0F8");
-                    Constants.MeseData[index].Something = false;
+                    Constants.MeseData[index].Ocupat = false;
                 }
 
                 if (Constants.FiltratMeseData.Count() > 0)
@@ -148,7 +148,7 @@ namespace RestaurantMAUI.Helpers
                         Constants.SaliData[indexSala].CuloareHex = Color.FromHex(Constants.Utilizator.CuloareHex);
                     else
                         Constants.SaliData[indexSala].CuloareHex = Color.FromHex("#" + System.Drawing.Color.FromArgb(Constants.SaliData[indexSala].Culoare).Name.PadLeft(8, '0').Remove(0, 2));
-                    Constants.SaliData[indexSala].Something = true;
+                    Constants.SaliData[indexSala].Ocupat = true;
                 }
                 else
                 {
@@ -156,7 +156,7 @@ namespace RestaurantMAUI.Helpers
                         Constants.SaliData[indexSala].CuloareHex = Color.FromHex("#1d1d1d");
                     else
                         Constants.SaliData[indexSala].CuloareHex = Color.FromHex("#EDF0F8");
-                    Constants.SaliData[indexSala].Something = false;
+                    Constants.SaliData[indexSala].Ocupat = false;
                     Constants.SaliData[indexSala].Total = 0;
                 }
             }

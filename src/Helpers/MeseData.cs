@@ -21,7 +21,7 @@ public class MeseData : INotifyPropertyChanged
     /// </summary>
     int utilizator { get; set; }
     bool activ { get; set; } 
-    bool something { get; set; } 
+    bool ocupat { get; set; } 
     string bgImage { get; set; }
     public int ID { get => id; set { id = value; OnPropertyChanged("ID"); } }
     public string Cod { get => cod; set { cod = value; OnPropertyChanged("Cod"); }}
@@ -35,7 +35,7 @@ public class MeseData : INotifyPropertyChanged
     public Color CuloareHEX { get => culoareHEX; set { culoareHEX = value; OnPropertyChanged("CuloareHEX"); } }
     public bool Activ { get => activ; set { activ = value; OnPropertyChanged("Activ"); } }
     public int Sala { get => sala; set { sala = value; OnPropertyChanged("Sala"); } }
-    public bool Something { get => something; set { something = value; OnPropertyChanged("Something"); } }
+    public bool Ocupat { get => ocupat; set { ocupat = value; OnPropertyChanged("Ocupat"); } }
     public string BGImage { get => bgImage; set { bgImage = value; OnPropertyChanged("BGImage"); }}
     public event PropertyChangedEventHandler PropertyChanged;
     public void OnPropertyChanged(string name)

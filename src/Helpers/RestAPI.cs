@@ -58,7 +58,7 @@ namespace RestaurantMAUI.Helpers
                         if(oneData.Total > 0)
                         {
                             oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.PadLeft(8, '0').Remove(0, 2));
-                            oneData.Something = true;
+                            oneData.Ocupat = true;
                         }
                         else
                         {
@@ -66,7 +66,7 @@ namespace RestaurantMAUI.Helpers
                                 oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#2d2d2e");
                             else
                                 oneData.CuloareHex = Microsoft.Maui.Graphics.Color.FromHex("#FFFFFF");
-                            oneData.Something = false;
+                            oneData.Ocupat = false;
                         }
                         if (oneData.Denumire.Contains("Sala"))
                             oneData.BGImage = "bg5.jpg";
@@ -121,7 +121,7 @@ namespace RestaurantMAUI.Helpers
                         if (oneData.Total > 0)
                         {
                             oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#" + System.Drawing.Color.FromArgb(oneData.Culoare).Name.PadLeft(8, '0').Remove(0, 2));
-                            oneData.Something = true;
+                            oneData.Ocupat = true;
                         }
                         else
                         {
@@ -129,7 +129,7 @@ namespace RestaurantMAUI.Helpers
                                 oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#2d2d2e");
                             else
                                 oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#FFFFFF");
-                            oneData.Something = false;
+                            oneData.Ocupat = false;
                         }
                         if (maxTotal < FunctionHelper.listImages.Count() - 1)
                             maxTotal += 1;

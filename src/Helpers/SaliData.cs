@@ -16,7 +16,7 @@ public class SaliData : INotifyPropertyChanged
     int culoare { get; set; }
     Color culoareHex { get; set; }
     double total { get; set; }
-    bool something { get; set; }
+    bool ocupat { get; set; }
     bool activ { get; set; }
     public int ID { get => id; set { id = value; OnPropertyChanged("ID"); } }
     public string Cod { get => cod; set { cod = value; OnPropertyChanged("Cod"); } }
@@ -28,7 +28,7 @@ public class SaliData : INotifyPropertyChanged
     /// </summary>
     public Color CuloareHex { get => culoareHex; set { culoareHex = value; OnPropertyChanged("CuloareHex"); } }
     public double Total { get => total; set { total = value; OnPropertyChanged("Total"); } }
-    public bool Something { get => something; set { something = value; OnPropertyChanged("Something"); } }
+    public bool Ocupat { get => ocupat; set { ocupat = value; OnPropertyChanged("Ocupat"); } }
     public bool Activ { get => activ; set { activ = value; OnPropertyChanged("Activ"); } }
     public event PropertyChangedEventHandler PropertyChanged;
     public void OnPropertyChanged(string name)
