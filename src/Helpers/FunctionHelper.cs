@@ -20,8 +20,7 @@ namespace RestaurantMAUI.Helpers
         {
             try
             {
-                BonData bonData = new BonData();
-                bonData = Constants.Bon.Where(rs => rs.Articol == objectData.ID && rs.Masa == meseData.ID && rs.Litera == createFel.Fel).FirstOrDefault();
+                BonData bonData = Constants.Bon.Where(rs => rs.Articol == objectData.ID && rs.Masa == meseData.ID && rs.Litera == createFel.Fel).FirstOrDefault();
                 int index = Constants.Bon.IndexOf(bonData);
                 int indexMain = Constants.BonFiltrat.IndexOf(bonData);
                 if (bonData != null)
@@ -221,11 +220,11 @@ namespace RestaurantMAUI.Helpers
                     }
                     else
                     {
-                        Sender chatMessage = new Sender()
+                        Sender printMessage = new Sender()
                         {
                             PrintData = textSend
                         };
-                        string output = JsonConvert.SerializeObject(chatMessage, Formatting.Indented);
+                        string output = JsonConvert.SerializeObject(printMessage, Formatting.Indented);
 
                         String url = "http://" + Constants.Settings.IPPrinter + ":" + Constants.Settings.PortPrinter + "/api/Printer";
                         var client = new RestSharp.RestClient(url);

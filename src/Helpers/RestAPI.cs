@@ -46,8 +46,7 @@ namespace RestaurantMAUI.Helpers
                 var response = await client.ExecuteGetAsync(request);
                 if (response.IsSuccessful)
                 {
-                    List<SaliData> listSali = new List<SaliData>();
-                    listSali = JsonConvert.DeserializeObject<List<SaliData>>(response.Content);
+                    List<SaliData> listSali = JsonConvert.DeserializeObject<List<SaliData>>(response.Content);
                     listSali.ForEach(oneData =>
                     {
                         var oneSaved = Constants.SaliData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
@@ -103,10 +102,9 @@ namespace RestaurantMAUI.Helpers
                 var response = await client.ExecuteGetAsync(request);
                 if (response.IsSuccessful)
                 {
-                    List<MeseData> listSali = new List<MeseData>();
-                    listSali = JsonConvert.DeserializeObject<List<MeseData>>(response.Content);
-                    int maxTotal = 0;
-                    listSali.ForEach(oneData =>
+                    List<MeseData> listMese = JsonConvert.DeserializeObject<List<MeseData>>(response.Content);
+                    int indexImagine = 0;
+                    listMese.ForEach(oneData =>
                     {
                         var oneSaved = Constants.MeseData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
                         var oneDet = Constants.FiltratMeseData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
@@ -131,11 +129,11 @@ namespace RestaurantMAUI.Helpers
                                 oneData.CuloareHEX = Microsoft.Maui.Graphics.Color.FromHex("#FFFFFF");
                             oneData.Ocupat = false;
                         }
-                        if (maxTotal < FunctionHelper.listImages.Count() - 1)
-                            maxTotal += 1;
+                        if (indexImagine < FunctionHelper.listImages.Count() - 1)
+                            indexImagine += 1;
                         else
-                            maxTotal = 0;
-                        oneData.BGImage = FunctionHelper.listImages[maxTotal];
+                            indexImagine = 0;
+                        oneData.BGImage = FunctionHelper.listImages[indexImagine];
                         if (!(oneDet is null))
                             Constants.FiltratMeseData[Constants.FiltratMeseData.IndexOf(oneDet)] = oneData;
                         if (!(oneSaved is null))
@@ -167,9 +165,8 @@ namespace RestaurantMAUI.Helpers
                 var response = await client.ExecuteGetAsync(request);
                 if (response.IsSuccessful)
                 {
-                    List<GrupeProduse> listSali = new List<GrupeProduse>();
-                    listSali = JsonConvert.DeserializeObject<List<GrupeProduse>>(response.Content);
-                    listSali.ForEach(oneData =>
+                    List<GrupeProduse> listGrupe = JsonConvert.DeserializeObject<List<GrupeProduse>>(response.Content);
+                    listGrupe.ForEach(oneData =>
                     {
                         oneData.Icon = System.Text.RegularExpressions.Regex.Unescape(oneData.Icon);
                         var data = Constants.GrupeData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
@@ -206,9 +203,8 @@ namespace RestaurantMAUI.Helpers
                 var response = await client.ExecuteGetAsync(request);
                 if (response.IsSuccessful)
                 {
-                    List<ArticoleProduse> listSali = new List<ArticoleProduse>();
-                    listSali = JsonConvert.DeserializeObject<List<ArticoleProduse>>(response.Content);
-                    listSali.ForEach(oneData =>
+                    List<ArticoleProduse> listArticole = JsonConvert.DeserializeObject<List<ArticoleProduse>>(response.Content);
+                    listArticole.ForEach(oneData =>
                     {
                         var data = Constants.ArticoleData.Where(rs => rs.ID == oneData.ID).FirstOrDefault();
                         if (!(data is null))
@@ -248,9 +244,8 @@ namespace RestaurantMAUI.Helpers
                 var response = await client.ExecuteGetAsync(request);
                 if (response.IsSuccessful)
                 {
-                    List<BonData> listSali = new List<BonData>();
-                    listSali = JsonConvert.DeserializeObject<List<BonData>>(response.Content);
-                    foreach (var oneData in listSali)
+                    List<BonData> listVanzari = JsonConvert.DeserializeObject<List<BonData>>(response.Content);
+                    foreach (var oneData in listVanzari)
                     {
                         var data = Constants.Bon.Where(rs => rs.GUID == oneData.GUID).FirstOrDefault();
                         var dataMain = Constants.BonFiltrat.Where(rs => rs.GUID == oneData.GUID).FirstOrDefault();
