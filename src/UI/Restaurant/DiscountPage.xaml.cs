@@ -9,15 +9,15 @@ namespace RestaurantMAUI.UI.Restaurant;
 
 public partial class DiscountPage : BottomSheet
 {
-    BonData bodData = new BonData();
+    BonData bonData = new BonData();
     /// <summary>
     /// The sheet edits the same BonData instance held in Constants.Bon and Constants.BonFiltrat, so
     /// changes show in both lists before Done is pressed.
     /// </summary>
-    public DiscountPage(BonData bodDATA)
+    public DiscountPage(BonData dataBon)
     {
         InitializeComponent();
-        bodData = bodDATA;
+        bonData = dataBon;
         LoadData();
 
     }
@@ -26,10 +26,10 @@ public partial class DiscountPage : BottomSheet
     {
         await MainThread.InvokeOnMainThreadAsync(() =>
         {
-            lblItemName.Text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase((bodData.Explicatii.ToLower()));
-            lblPrice.Text = bodData.Valoare.ToString("0.00") + " lei";
-            entryProcent.Text = bodData.Discount.ToString();
-            entryFix.Text = bodData.DiscountVal.ToString();
+            lblItemName.Text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase((bonData.Explicatii.ToLower()));
+            lblPrice.Text = bonData.Valoare.ToString("0.00") + " lei";
+            entryProcent.Text = bonData.Discount.ToString();
+            entryFix.Text = bonData.DiscountVal.ToString();
 
         });
     }
@@ -40,7 +40,7 @@ public partial class DiscountPage : BottomSheet
         {
             // The base value is rebuilt from quantity times price before the discount is applied,
             // so a discount is never stacked on an already discounted value.
-            bodData.Valoare = bodData.Cantitate * bodData.Pret;
+            bonData.Valoare = bonData.Cantitate * bonData.Pret;
             if ((entryProcent.Text.ToString() != null)||(entryFix.Text.ToString()!=null))
             {
                 double val = 0, val2 = 0;
@@ -54,19 +54,19 @@ public partial class DiscountPage : BottomSheet
                 }
                 // IndexOf is taken before the fields change; since the line is the same object it
                 // is found either way, and the stores back into the lists write it onto itself.
-                int index = Constants.Bon.IndexOf(bodData);
-                int index2 = Constants.BonFiltrat.IndexOf(bodData);
-                bodData.Discount = val;
-                bodData.DiscountVal = val2;
+                int index = Constants.Bon.IndexOf(bonData);
+                int index2 = Constants.BonFiltrat.IndexOf(bonData);
+                bonData.Discount = val;
+                bonData.DiscountVal = val2;
                 // Both kinds add up: with value 50, 10% and 5 fixed, the discount is 5 + 5 = 10
                 // and the final value 40.
-                double proc = bodData.Valoare * (val / 100);
-                bodData.ValoareDiscount = val2 + proc;
-                bodData.ValoareFinala = bodData.Valoare - bodData.ValoareDiscount;
-                Constants.Bon[index] = bodData;
-                Constants.BonFiltrat[index2] = bodData;
-                FunctionHelper.SendBonServer(bodData);
-                FunctionHelper.RecalculDate(Constants.MeseData.FirstOrDefault(rs => rs.ID == bodData.Masa));
+                double proc = bonData.Valoare * (val / 100);
+                bonData.ValoareDiscount = val2 + proc;
+                bonData.ValoareFinala = bonData.Valoare - bonData.ValoareDiscount;
+                Constants.Bon[index] = bonData;
+                Constants.BonFiltrat[index2] = bonData;
+                FunctionHelper.SendBonServer(bonData);
+                FunctionHelper.RecalculDate(Constants.MeseData.FirstOrDefault(rs => rs.ID == bonData.Masa));
             }
 
 			await DismissAsync(true);
@@ -114,8 +114,8 @@ public partial class DiscountPage : BottomSheet
             }
             // Preview only: with value 80 and 25%, the label shows 60.00 lei; nothing is saved
             // until Done.
-            double proc = bodData.Valoare * (cur / 100);
-            proc =  bodData.Valoare - proc;
+            double proc = bonData.Valoare * (cur / 100);
+            proc =  bonData.Valoare - proc;
             lblPrice.Text = proc.ToString("0.00") + " lei";
         }
         catch { }
@@ -171,12 +171,12 @@ public partial class DiscountPage : BottomSheet
 			}
 			// The fixed discount is capped at the line value, so the preview never goes below 0.00
 			// lei.
-			if (cur > bodData.Valoare)
+			if (cur > bonData.Valoare)
 			{
-				entryFix.Text = bodData.Valoare.ToString();
-				cur = bodData.Valoare;
+				entryFix.Text = bonData.Valoare.ToString();
+				cur = bonData.Valoare;
 			}
-            double proc = bodData.Valoare - cur;
+            double proc = bonData.Valoare - cur;
             lblPrice.Text = proc.ToString("0.00") + " lei";
 
 		}
@@ -201,7 +201,7 @@ public partial class DiscountPage : BottomSheet
 		try
 		{
 			double cur = double.Parse(entryFix.Text, CultureInfo.InvariantCulture);
-			if (cur < bodData.Valoare)
+			if (cur < bonData.Valoare)
 			{
 				entryFix.Text = (cur + 1).ToString();
 			}

@@ -7,13 +7,13 @@ namespace RestaurantMAUI.UI.Restaurant;
 
 public partial class MovePage : BottomSheet
 {
-	BonData bodData = new BonData();
-	public MovePage(BonData bodDATA)
+	BonData bonData = new BonData();
+	public MovePage(BonData dataBon)
 	{
 		InitializeComponent();
 		// Replaces the empty instance created at the field; every later read uses the record
 		// passed in.
-		bodData = bodDATA;
+		bonData = dataBon;
 		LoadData();
 	}
 
@@ -23,8 +23,8 @@ public partial class MovePage : BottomSheet
 		{
 			// Lower-casing first makes ToTitleCase recase all-capital words, which it would
 			// otherwise leave as they are.
-			lblItemName.Text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(bodData.Explicatii.ToLower());
-			entryCantitate.Text = bodData.Cantitate.ToString();
+			lblItemName.Text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(bonData.Explicatii.ToLower());
+			entryCantitate.Text = bonData.Cantitate.ToString();
             listViewData.ItemsSource = Constants.MeseData;
         });
 	}
