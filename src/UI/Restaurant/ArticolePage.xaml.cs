@@ -104,10 +104,9 @@ public partial class ArticolePage : ContentPage
             {
                 if (grupaSelectata != null)
                 {
-                    // The loop runs once and removes the page directly below this one (the group
-                    // list). The pop that follows then returns two levels back instead of one.
-                    for (int i = 1; i < 2; i++)
-                        Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
+                    // The page directly below this one (the group list) is removed, so the pop
+                    // that follows returns two levels back instead of one.
+                    Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
                     // The page just below was removed above, so this pop skips it and lands one
                     // level further back than in the no-group branch.
                     await Navigation.PopAsync();
@@ -191,9 +190,9 @@ public partial class ArticolePage : ContentPage
         var tempFilter = obj as ArticoleProduse;
         // A case-insensitive match on any one of ID, name, Cod or CodOriginal keeps the item.
         if (tempFilter.ID.ToString().ToLower().Contains(entrySearch.Text.ToLower()) ||
-            tempFilter.Denumire.ToString().ToLower().Contains(entrySearch.Text.ToLower()) ||
-            tempFilter.Cod.ToString().ToLower().Contains(entrySearch.Text.ToLower()) ||
-            tempFilter.CodOriginal.ToString().ToLower().Contains(entrySearch.Text.ToLower()))
+            tempFilter.Denumire.ToLower().Contains(entrySearch.Text.ToLower()) ||
+            tempFilter.Cod.ToLower().Contains(entrySearch.Text.ToLower()) ||
+            tempFilter.CodOriginal.ToLower().Contains(entrySearch.Text.ToLower()))
             return true;
         return false;
     }
@@ -227,7 +226,7 @@ public partial class ArticolePage : ContentPage
 
                 if (entryCantitate.Text.Count((rs) => rs == '.') > 1)
                 {
-                    entryCantitate.Text = $"{entryCantitate.Text[..^1]}";
+                    entryCantitate.Text = entryCantitate.Text[..^1];
                 }
             }
         }

@@ -95,7 +95,7 @@ public partial class DiscountPage : BottomSheet
                 // setter raises this handler again, which then sees one point.
                 if (entryProcent.Text.Count(e => e == '.') > 1)
                 {
-                    entryProcent.Text = $"{entryProcent.Text[..^1]}";
+                    entryProcent.Text = entryProcent.Text[..^1];
                 }
             }
             // Text set inside this handler is applied after it returns, so the text read here can
@@ -161,7 +161,7 @@ public partial class DiscountPage : BottomSheet
 				entryFix.Text = entryFix.Text.Replace(",", ".");
 				if (entryFix.Text.Count(e => e == '.') > 1)
 				{
-					entryFix.Text = $"{entryFix.Text[..^1]}";
+					entryFix.Text = entryFix.Text[..^1];
 				}
 			}
 			double cur = double.Parse(entryFix.Text.Replace(",", "."), CultureInfo.InvariantCulture);

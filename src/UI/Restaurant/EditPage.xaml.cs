@@ -144,7 +144,7 @@ public partial class EditPage : BottomSheet
 				entryCantitate.Text = entryCantitate.Text.Replace(",", ".");
 				if (entryCantitate.Text.Count(e => e == '.') > 1)
 				{
-					entryCantitate.Text = $"{entryCantitate.Text[..^1]}";
+					entryCantitate.Text = entryCantitate.Text[..^1];
 				}
 			}
 		}

@@ -82,8 +82,8 @@ public partial class MesePage : ContentPage
         if (entrySearch.Text == null) return true;
         var data = obj as MeseData;
         if ((data.ID.ToString().ToLower().Contains(entrySearch.Text.ToLower()))
-             || (data.Denumire.ToString().ToLower().Contains(entrySearch.Text.ToLower()))
-             || (data.Cod.ToString().ToLower().Contains(entrySearch.Text.ToLower())))
+             || (data.Denumire.ToLower().Contains(entrySearch.Text.ToLower()))
+             || (data.Cod.ToLower().Contains(entrySearch.Text.ToLower())))
         {
             return true;
         }

@@ -59,7 +59,7 @@ public partial class MovePage : BottomSheet
 		else
 		{
 			var b = obj as MeseData;
-			if (b.ID.ToString().ToLower().Contains(entrySearch.Text.ToLower()) || b.Denumire.ToString().ToLower().Contains(entrySearch.Text.ToLower()) || b.Cod.ToString().ToLower().Contains(entrySearch.Text.ToLower()))
+			if (b.ID.ToString().ToLower().Contains(entrySearch.Text.ToLower()) || b.Denumire.ToLower().Contains(entrySearch.Text.ToLower()) || b.Cod.ToLower().Contains(entrySearch.Text.ToLower()))
 			{
 				return true;
 			}
@@ -87,7 +87,7 @@ public partial class MovePage : BottomSheet
                 entryCantitate.Text = entryCantitate.Text.Replace(",", ".");
 
                 if (entryCantitate.Text.Count(rs => rs == '.') > 1)
-                    entryCantitate.Text = $"{entryCantitate.Text[..^1]}";
+                    entryCantitate.Text = entryCantitate.Text[..^1];
             }
         }
         catch

@@ -60,8 +60,8 @@ public partial class SaliPage : ContentPage
         // Matching is case-insensitive substring on ID, Denumire or Cod, e.g. "a1" matches Cod
         // "A12".
         if (vModel.ID.ToString().ToLower().Contains(entrySearch.Text.ToLower())
-            || vModel.Denumire.ToString().ToLower().Contains(entrySearch.Text.ToLower())
-            || vModel.Cod.ToString().ToLower().Contains(entrySearch.Text.ToLower()))
+            || vModel.Denumire.ToLower().Contains(entrySearch.Text.ToLower())
+            || vModel.Cod.ToLower().Contains(entrySearch.Text.ToLower()))
         {
             return true;
         }

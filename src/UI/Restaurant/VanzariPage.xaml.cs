@@ -57,9 +57,7 @@ public partial class VanzariPage : ContentPage
 			BonData bon = (BonData)((Button)sender).BindingContext;
 			if (bon.Cod.ToLower().Contains("bacsis"))
 			{
-				// For a tip line the editor is not opened; the sum of the other undeleted lines
-				// for the table is computed and the method returns.
-				var suma = Constants.Bon.Where(rs => rs.Masa == Constants.MasaSelectata.ID && rs.Sters == false && rs.Antet == 0 && rs.Cod.ToLower() != "bacsis").Sum(rs => rs.Valoare);
+				// For a tip line the editor is not opened.
 				return;
 			}
 			await new EditPage(bon).ShowAsync(Window, true);
@@ -85,8 +83,7 @@ public partial class VanzariPage : ContentPage
 		{
 			loadingData.IsRunning = true;
 
-			string cmd;
-			cmd = Convert.ToString((char)27); // Comanda escape
+			string cmd = Convert.ToString((char)27); // Comanda escape
 			string message = cmd + "!" + Convert.ToString((char)18) + cmd + "M" + Convert.ToString('7') + cmd + "a" + Convert.ToString('1') + Constants.Settings.Company + "\n"; //ESC/POS - Alignment CENTER
 			message += cmd + "!" + Convert.ToString((char)1) + cmd + "M" + Convert.ToString('0') + cmd + "a" + Convert.ToString('1') + Constants.Settings.Address + "\n";
 			message += "CF: " + Constants.Settings.CF + "\n\n";
@@ -132,15 +129,15 @@ public partial class VanzariPage : ContentPage
 			message += "------------------------------------------------\n";
 			if (discount > 0)
 			{
-				message += cmd + "!" + (char)(0 + 14) + cmd + "a" + Convert.ToString('7') + FunctionHelper.ReturnTextRightfull("Subtotal:", string.Format("{0:N2}", subtotal), false) + cmd + "!" + Convert.ToString((char)1) + cmd + "M" + '0' + "\n";
-				message += cmd + "!" + (char)(0 + 14) + cmd + "a" + Convert.ToString('7') + FunctionHelper.ReturnTextRightfull("Reducere:", string.Format("{0:N2}", discount), false) + cmd + "!" + Convert.ToString((char)1) + cmd + "M" + '0' + "\n";
+				message += cmd + "!" + (char)14 + cmd + "a" + Convert.ToString('7') + FunctionHelper.ReturnTextRightfull("Subtotal:", string.Format("{0:N2}", subtotal), false) + cmd + "!" + Convert.ToString((char)1) + cmd + "M" + '0' + "\n";
+				message += cmd + "!" + (char)14 + cmd + "a" + Convert.ToString('7') + FunctionHelper.ReturnTextRightfull("Reducere:", string.Format("{0:N2}", discount), false) + cmd + "!" + Convert.ToString((char)1) + cmd + "M" + '0' + "\n";
 			}
 			message += cmd + "!" + Convert.ToString((char)18) + cmd + "a" + '7' + FunctionHelper.ReturnTextRightfull("TOTAL:", string.Format("{0:N2}", plata), false) + cmd + "!" + Convert.ToString((char)1) + cmd + "M" + Convert.ToString((char)25) + "\n\n";
 			// The tip suggestions print only when no line has a code containing "bacsis", meaning
 			// no tip has been added to the bill yet.
 			if (bacsis == false)
 			{
-				message += cmd + "!" + Convert.ToString((char)(0 + 14));
+				message += cmd + "!" + Convert.ToString((char)14);
 				message += cmd + "a" + Convert.ToString('1') + "TIPS NOT INCLUDED!\n";
 				message += "BACSISUL NU ESTE INCLUS!\n";
 				message += cmd + "!" + Convert.ToString((char)10);
@@ -175,13 +172,11 @@ public partial class VanzariPage : ContentPage
 		{
 			loadingData.IsRunning = true;
 			string answer = await DisplayActionSheet(AppResources.Print, AppResources.Cancel, null, new string[] { AppResources.PrintAll, AppResources.PrintNotSend });
-			List<BonData> vanzariTipar = new List<BonData>();
-			List<BonData> listBucatarie = new List<BonData>();
 			// Lines with EstePreparat false go to printer 1 as the bar ticket and prepared lines
 			// go to printer 0 as the kitchen ticket; both are sorted by Litera so the separator
 			// logic below can group courses.
-			vanzariTipar = Constants.Bon.Where(rs => rs.EstePreparat == false && rs.Masa == Constants.MasaSelectata.ID && rs.Sters == false && rs.Antet == 0).OrderBy(rs => rs.Litera).ToList();
-			listBucatarie = Constants.Bon.Where(rs => rs.EstePreparat == true && rs.Masa == Constants.MasaSelectata.ID && rs.Sters == false && rs.Antet == 0).OrderBy(rs => rs.Litera).ToList();
+			List<BonData> vanzariTipar = Constants.Bon.Where(rs => rs.EstePreparat == false && rs.Masa == Constants.MasaSelectata.ID && rs.Sters == false && rs.Antet == 0).OrderBy(rs => rs.Litera).ToList();
+			List<BonData> listBucatarie = Constants.Bon.Where(rs => rs.EstePreparat == true && rs.Masa == Constants.MasaSelectata.ID && rs.Sters == false && rs.Antet == 0).OrderBy(rs => rs.Litera).ToList();
 
 			// Any answer other than the two print options, including Cancel or dismissing the
 			// sheet, stops here without printing or marking anything.
@@ -198,8 +193,7 @@ public partial class VanzariPage : ContentPage
 
 			if (vanzariTipar.Count() > 0)
 			{
-				string cmd;
-				cmd = Convert.ToString((char)27); // Comanda escape
+				string cmd = Convert.ToString((char)27); // Comanda escape
 				string message = cmd + "a" + Convert.ToString('1') + Constants.Settings.Company + "\n"; //ESC/POS - Alignment CENTER
 				message += cmd + "a" + Convert.ToString('1') + Constants.Settings.Address + "\n";
 				message += cmd + "a" + Convert.ToString('1') + "CF: " + Constants.Settings.CF + "\n";
@@ -245,8 +239,7 @@ public partial class VanzariPage : ContentPage
 			}
 			if (listBucatarie.Count() > 0)
 			{
-				string cmd;
-				cmd = Convert.ToString((char)27); // Comanda escape
+				string cmd = Convert.ToString((char)27); // Comanda escape
 				string message = cmd + "a" + Convert.ToString('1') + Constants.Settings.Company + "\n"; //ESC/POS - Alignment CENTER
 				message += cmd + "a" + Convert.ToString('1') + Constants.Settings.Address + "\n";
 				message += cmd + "a" + Convert.ToString('1') + "CF: " + Constants.Settings.CF + "\n";
@@ -336,8 +329,7 @@ public partial class VanzariPage : ContentPage
                 RestaurantMAUI.Helpers.FunctionHelper.RecalculDate(masaRecalcul);
                 if (Constants.Settings.PrintDelete)
                 {
-                    string cmd;
-                    cmd = Convert.ToString((char)27); // Comanda escape
+                    string cmd = Convert.ToString((char)27); // Comanda escape
                     string message = cmd + "a" + Convert.ToString('1') + Constants.Settings.Company + "\n"; //ESC/POS - Alignment CENTER
                     message += cmd + "a" + Convert.ToString('1') + Constants.Settings.Address + "\n";
                     message += cmd + "a" + Convert.ToString('1') + "CF: " + Constants.Settings.CF + "\n";
@@ -384,14 +376,13 @@ public partial class VanzariPage : ContentPage
 	async void RefreshClicked(object sender, EventArgs e)
 	{
 			// On confirmation the page below this one is removed and this page is popped, so the
-			// user returns two levels without a second animation; the loop runs exactly once.
+			// user returns two levels without a second animation.
 			// Local data is cleared only after navigation, and LoadAllData runs whether or not the
 			// user confirmed.
 			if (await DisplayAlert(AppResources.Reset, AppResources.ResetData, AppResources.Yes, AppResources.No))
 			{
 				//Pentru a opri animatia de la reincarcare
-				for (int i = 1; i < 2; i++)
-					this.Navigation.RemovePage(this.Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]); 
+				this.Navigation.RemovePage(this.Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]); 
 				await Navigation.PopAsync();
 				RestaurantMAUI.Helpers.RestAPI.KillAllData();
 			}
@@ -417,8 +408,8 @@ public partial class VanzariPage : ContentPage
 		if (entrySearch.Text == null)
 			return true;
 		var val = obj as BonData;
-		if (val.Id.ToString().ToLower().Contains(entrySearch.Text.ToLower()) || val.Explicatii.ToString().ToLower().Contains(entrySearch.Text.ToLower()) ||
-			val.Cod.ToString().ToLower().Contains(entrySearch.Text.ToLower()) || val.CodUm.ToString().ToLower().Contains(entrySearch.Text.ToLower()))
+		if (val.Id.ToString().ToLower().Contains(entrySearch.Text.ToLower()) || val.Explicatii.ToLower().Contains(entrySearch.Text.ToLower()) ||
+			val.Cod.ToLower().Contains(entrySearch.Text.ToLower()) || val.CodUm.ToLower().Contains(entrySearch.Text.ToLower()))
 		{
 			return true;
 		}
